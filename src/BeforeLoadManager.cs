@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only a scene name.
+/// </summary>
+public class BeforeLoadManager : MonoBehaviour
+{
+    public string nameloadScene;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No members yet.
+/// </summary>
+public class DialogueCanvasController : MonoBehaviour {
+}

@@ -1,0 +1,48 @@
+using System.Collections;
+using UnityEngine;
+
+public class GameEngine : MonoBehaviour
+{
+    private void Start()
+    {
+        StartCoroutine("StartGame");
+    }
+
+    private bool GameReadyCheck()
+    {
+        return Core.instance.GameStartReady;
+    }
+
+    private bool ActionEndCheck()
+    {
+        return BeginUI.instance.ActionEnd;
+    }
+
+    /// <summary>
+    /// Without a BeginUI the game never loads the main scene from here.
+    /// </summary>
+    private IEnumerator StartGame()
+    {
+        if (BeginUI.instance == null)
+        {
+            yield break;
+        }
+        
+        // Polls every frame until Core finishes all boot steps.
+        yield return new WaitUntil(() =>
+        {
+            bool tr = true;
+            return GameReadyCheck() == tr;
+        });
+
+        yield return StartCoroutine("LoadMainScene");
+    }
+
+    private IEnumerator LoadMainScene()
+    {
+
+        LoadSceneManager.instance.LoadSceneFirst(SceneName.Main, false);
+
+        yield return null;
+    }
+}
