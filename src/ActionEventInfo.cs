@@ -25,8 +25,7 @@ public class ActionEventInfo {
     static Dictionary<string, int> sf;
     /// <summary>
     /// Matching ignores case because the name is lower-cased first. Any name not listed, including
-    /// a blank one, maps to None, so it does nothing and does not reach the default warning in
-    /// PlayAction.
+    /// a blank one, maps to None, which PlayAction answers with the "Exception action" warning.
     /// </summary>
     public ActionEventType ConvertToEnum(string str) {
         switch (str.ToLower()) {
@@ -69,9 +68,7 @@ public class ActionEventInfo {
             case "unableinput": return ActionEventType.UnableInput;
             case "changegamebgm": return ActionEventType.ChangeGameBGM;
             case "playgameefx": return ActionEventType.PlayGameEFX;
-            // "noneaction" returns None rather than NoneAction, so the NoneAction case in
-            // PlayAction is never reached through this method.
-            case "noneaction": return ActionEventType.None;
+            case "noneaction": return ActionEventType.NoneAction;
         }
         return ActionEventType.None;
     }
@@ -147,6 +144,7 @@ public class ActionEventInfo {
                 Debug.Log("hihihihiihih");
                 ASM.ChangeDataObjectMove(target);
                 ReverseMoveObject(target);
+                HRManager.instance.MakeMultiactionProgressable();
                 break;
             case ActionEventType.ShakeObject:
                 ShackObject(target);
@@ -185,9 +183,7 @@ public class ActionEventInfo {
                 HRManager.instance.MakeMultiactionProgressable();
                 break;
             case ActionEventType.ActiveZoomIn:
-                // Both ActiveZoomIn and UnActiveZoomIn save false here. Only the live
-                // isApproachable flag differs between them.
-                ASM.ChangeDataZoomIn(target, false);
+                ASM.ChangeDataZoomIn(target, true);
                 ActiveZoomIn(target);
                 HRManager.instance.MakeMultiactionProgressable();
                 break;

@@ -1,4 +1,3 @@
-using CameraSurrounder;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -170,7 +170,7 @@ public class BeginUI : MonoBehaviour
     {
         if (FakeLoading.fillAmount <= 0.48f)
         {
-            FakeLoading.fillAmount = Mathf.Lerp(FakeLoading.fillAmount, TargetProgress, 0.0000001f);
+            FakeLoading.fillAmount = Mathf.Lerp(FakeLoading.fillAmount, TargetProgress, 0.1f);
         }
     }
 }

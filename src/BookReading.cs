@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Stores;
 
 /// <summary>
 /// Shows one spread of a book: left and right page text come from game text keys

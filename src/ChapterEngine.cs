@@ -2,14 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum CameraMoveType
-{
-    Static = 0,
-    Slide,
-    Dragging,
-    LeftRightOnly
-};
-
 public enum CustomCameraMode
 {
     Orthographic = 0,
@@ -135,9 +127,8 @@ public class ChapterEngine : MonoBehaviour {
 
         if(objStartChapterScene == null)
         {
-            // With no explicit start object, a single-scene chapter leaves startChapterScene null
-            // here. The ChangeChapterScene call below would then throw.
-            if (chapterScene.Length > 1)
+            // With no explicit start object, the first scene is the start scene.
+            if (chapterScene.Length > 0)
             {
                 chapterScene[0].chapter.gameObject.SetActive(true);
                 startChapterScene = chapterScene[0].chapter;

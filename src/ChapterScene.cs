@@ -43,7 +43,7 @@ public class ChapterScene : MonoBehaviour {
     [HideInInspector] public TargetList None = new TargetList();
 
     /// <summary>
-    /// Static scenes register TargetObjects, which have optional sub-targets. Every other move type
+    /// Surround scenes register TargetObjects, which have optional sub-targets. Every other move type
     /// registers TargetObject only. The other array is ignored in each case. Object names must be
     /// unique, because Add throws on duplicates.
     /// </summary>
@@ -52,7 +52,7 @@ public class ChapterScene : MonoBehaviour {
         None = new TargetList();
         targetObjectsList = new Dictionary<string, TargetList>();
 
-        if(camMoveType == CameraMoveType.Static)
+        if(camMoveType == CameraMoveType.Surround)
         {
             for (int i = 0; i < TargetObjects.Length; i++)
             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UDT = UtilityDefine.Types;
 
 public class CityMap : MinigameBase
 {

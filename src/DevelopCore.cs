@@ -83,8 +83,9 @@ public class DevelopCore : MonoBehaviour
 
         Core.instance.input.InGameInputSet(true);
 
-        // Uses BeginUI without a null check, so this line needs a BeginUI to exist.
-        yield return new WaitUntil(() => BeginUI.instance.FakeLoading.fillAmount >= 0.48f);
+        // Uses BeginUI without a null check, so this line needs a BeginUI to exist. The boot steps
+        // raise the bar's target to 13 x 0.03 = 0.39, which the bar eases toward.
+        yield return new WaitUntil(() => BeginUI.instance.FakeLoading.fillAmount >= 0.38f);
 
         if (IsDevelop && chapterName != string.Empty)
         {

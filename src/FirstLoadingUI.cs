@@ -24,7 +24,7 @@ public class FirstLoadingUI : MonoBehaviour
     }
     public void ActivateLoading()
     {
-
+        LoadSceneManager.instance.ActivateLoadingScene();
     }
     public void SetLoadingGage(float progress, float time)
     {

@@ -19,7 +19,8 @@ public class GameEngine : MonoBehaviour
     }
 
     /// <summary>
-    /// Without a BeginUI the game never loads the main scene from here.
+    /// Without a BeginUI the game never loads the main scene from here. The logos play while Core
+    /// boots, and the main scene loads once both are done.
     /// </summary>
     private IEnumerator StartGame()
     {
@@ -27,13 +28,16 @@ public class GameEngine : MonoBehaviour
         {
             yield break;
         }
-        
+
+        BeginUI.instance.StartAction();
+
         // Polls every frame until Core finishes all boot steps.
         yield return new WaitUntil(() =>
         {
             bool tr = true;
             return GameReadyCheck() == tr;
         });
+        yield return new WaitUntil(ActionEndCheck);
 
         yield return StartCoroutine("LoadMainScene");
     }

@@ -24,6 +24,12 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
     }
 
     string textresult;
+
+    void Start()
+    {
+        InitializePurchasing();
+    }
+
     //처음 Initialize를 하면 실행되는 함수
     public void InitializePurchasing()
     {

@@ -183,7 +183,7 @@ public class MinigameBase : MonoBehaviour
     {
         if (Core.instance == null)
             return;
-        Core.instance.ASM.ChangeDataMiniGame(target);
+        Core.instance.ASM.ChangeDataMiniGame(target, true);
     }
 
     protected void PlayGameEFX(string efxFileName)

@@ -1,4 +1,3 @@
-using ChapterMinigame;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ChapterMinigame;
 
 /// <summary>
 /// Ticket-sorting minigame: each box must receive the ticket whose heading and times match the

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using Razzmatazz;
-using Doozy.Engine;
 
 /// <summary>
 /// Route puzzle: pins are placed on grid points in straight lines, and it completes when the pinned

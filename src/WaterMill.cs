@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Doozy.Engine;
 
 /// <summary>
 /// Pipe puzzle: rotating blocks reroutes water from start, and it completes when the end block no
