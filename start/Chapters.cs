@@ -88,11 +88,12 @@ public static partial class Scenes
     }
 
     /// <summary>Chapter 0's minigame: two digits to set to 2 and 1.</summary>
-    static void NumberLockScene()
+    public static void NumberLockScene()
     {
         var root = Obj("CH0_NumberLock");
         var game = root.AddComponent<NumberLock>();
-        var cam = MakeCamera("Camera", root.transform, false, new Vector3(0, 0, -10));
+        var pivot = Obj("Pivot", root.transform);
+        var cam = MakeCamera("Camera", pivot.transform, false, new Vector3(0, 0, -10));
         var lines = new Text[2];
         for (int i = 0; i < 2; i++)
         {
@@ -104,6 +105,6 @@ public static partial class Scenes
                 b.AddComponent<BoxCollider2D>();
             }
         }
-        Set(game, new { sceneCam = cam, answerNum = (short)12, totalDigit = 2, line = lines, afterAction = true, endEvent = "SafeOpened" });
+        Set(game, new { sceneCam = cam, camPivot = pivot, answerNum = (short)12, totalDigit = 2, line = lines, afterAction = true, endEvent = "SafeOpened" });
     }
 }

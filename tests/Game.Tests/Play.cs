@@ -44,6 +44,31 @@ public abstract class GameTest : IDisposable
         Host.RunUntil(() => !Program.Loading(), 3000);
     }
 
+    /// <summary>
+    /// Builds a minigame as its scene would, and opens it as ChapterEngine does: input goes to its
+    /// camera, picking is off, and autosave is on as a chapter started from the Lobby has it.
+    /// </summary>
+    protected static T OpenMinigame<T>(System.Action build) where T : MinigameBase
+    {
+        Host.Build(build);
+        var game = UnityEngine.Object.FindObjectOfType<T>();
+        var input = Core.instance.input;
+        Core.instance.ASM.OnAutoSave(true);
+        Core.instance.ASM.IsOnMini = true;
+        input.InGamePickingSet(false);
+        input.InGameInputSet(game.sceneCam, game.camPivot, game.camMoveType, 0f, 0f, false);
+        input.inputEnable = false;
+        return game;
+    }
+
+    /// <summary>Taps the active object of that name where the camera shows it.</summary>
+    protected static void Press(string name, Camera cam)
+    {
+        var go = Host.FindActive(name);
+        Assert.True(go != null, "no active " + name);
+        Host.Tap(Host.ScreenPoint(go, cam));
+    }
+
     protected static void ToLobby()
     {
         ToMain();
