@@ -33,3 +33,76 @@ public class BootTests : GameTest
         Assert.Equal(1f, seen);
     }
 }
+
+public class BootFlowTests : GameTest
+{
+    [Fact]
+    public void BootMakesEveryManagerAndPassesTheLoadingScenesToMain()
+    {
+        Program.Boot();
+        var scenes = new System.Collections.Generic.List<string>();
+        bool logosEnded = false;
+        Assert.True(Host.RunUntil(() =>
+        {
+            string name = SceneManager.GetActiveScene().name;
+            if (name != null && (scenes.Count == 0 || scenes[^1] != name)) scenes.Add(name);
+            if (name == "Boot") logosEnded = BeginUI.instance.ActionEnd && BeginUI.instance.FakeLoading.fillAmount >= 0.38f;
+            return Program.InScene(SceneName.Main);
+        }, 6000));
+
+        Assert.Equal(new[] { "Boot", "FirstLoading", "BeforeLoad", "Loading", "Main" }, scenes);
+        Assert.True(logosEnded);
+        var core = Core.instance;
+        Assert.True(core.GameStartReady);
+        Assert.True(core.RM != null && core.GSM != null && core.SRM != null && core.SDM != null && core.user != null && core.option != null);
+        Assert.True(core.ASM != null && core.ADM != null && core.GPGSM != null && core.input is PcInput);
+        Assert.NotNull(Object.FindObjectOfType<GameEngine>());
+        Assert.True(InGameUI.instance != null && DialogueBoxManager.instance != null && EffectUI.instance != null);
+        Assert.True(Object.FindObjectOfType<DevelopCore>().IsLoaded);
+        Assert.False(InGameUI.instance.gameObject.activeInHierarchy);
+        Assert.False(GoogleMobileAds.Api.BannerView.Shown);
+    }
+
+    [Fact]
+    public void AChapterLoadsThroughTheLoadingSceneWithTheBannerAndTheInGameUI()
+    {
+        ToLobby();
+        Assert.True(GoogleMobileAds.Api.BannerView.Shown);
+        Program.Find("Button 0").GetComponentInParent<ButtonChapter>().LoadChapter();
+        Host.Frame();
+        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
+        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Chapter_0), 600));
+        Assert.Equal(0, LoadSceneManager.instance.curChapter);
+        Assert.True(GoogleMobileAds.Api.BannerView.Shown);
+        Assert.True(InGameUI.instance.gameObject.activeInHierarchy && DialogueBoxManager.instance.gameObject.activeInHierarchy);
+        Assert.True(LoadSceneManager.instance.IsInGameScene());
+    }
+
+    static void Escape()
+    {
+        Host.KeyDown(KeyCode.Escape);
+        Host.Frames(2);
+        Host.RunUntil(() => !Program.Loading(), 3000);
+    }
+
+    [Fact]
+    public void EscapeTogglesTheEndPanelClosesTheSettingPageAndLeavesTheLobby()
+    {
+        ToMain();
+        Escape();
+        Assert.True(MainUI.instance.EndPanel.activeSelf);
+        Escape();
+        Assert.False(MainUI.instance.EndPanel.activeSelf);
+        Tap("BtnSetting");
+        Assert.True(MainUI.instance.setting.gameObject.activeSelf);
+        Escape();
+        Assert.False(MainUI.instance.setting.gameObject.activeSelf);
+        Assert.False(MainUI.instance.EndPanel.activeSelf);
+
+        Tap("BtnStart");
+        Assert.True(Program.InScene(SceneName.Lobby));
+        Escape();
+        Assert.True(Program.InScene(SceneName.Main));
+        Assert.False(GoogleMobileAds.Api.BannerView.Shown);
+    }
+}
