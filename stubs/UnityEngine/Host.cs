@@ -301,7 +301,7 @@ namespace UnityEngine
                     continue;
                 }
                 object cur = top.Current;
-                if (cur is IEnumerator nested) { co.stack.Push(nested); continue; }
+                if (cur is IEnumerator nested && cur is not CustomYieldInstruction) { co.stack.Push(nested); continue; }
                 co.wait = cur;
                 co.yieldFrame = Time.frameCount;
                 co.yieldPhase = phase;
