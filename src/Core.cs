@@ -203,6 +203,7 @@ public class Core : MonoBehaviour
     private IEnumerator LoadOption()
     {
         option = new Option();
+        option.SetOptionFromSetting();
 
         Debug.Log("===== LoadOption Complete ");
 

@@ -1,0 +1,175 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests : GameTest
+{
+    string SettingIni => Path.Combine(dataRoot, "Setting.ini");
+
+    [Fact]
+    public void EachSettingPageShowsItsTitleAndDeleteDataResetsProgress()
+    {
+        ToMain();
+        var page = MainUI.instance.setting;
+        Core.instance.user.CurrentChapterClear = 4;
+        Tap("BtnSetting");
+        Assert.Equal("Setting", page.title.text);
+        Tap("BtnLanguage");
+        Assert.Equal("Language", page.title.text);
+        Assert.True(Program.Find("BtnKor") != null && Program.Find("BtnBack") != null);
+        Tap("BtnBack");
+        Assert.Equal("Setting", page.title.text);
+        Assert.Null(Program.Find("BtnKor"));
+        foreach (var (button, title) in new[] { ("BtnGameInfo", "Game Info"), ("BtnPermission", "Permission"), ("BtnLogout", "Logout"), ("BtnInitialize", "Delete Data") })
+        {
+            page.OnClickBtnBack();
+            Tap(button);
+            Assert.Equal(title, page.title.text);
+        }
+        Tap("BtnYes");
+        Assert.Equal(-1, Core.instance.user.CurrentChapterClear);
+        Assert.False(PlayerPrefs.HasKey("chapterclear"));
+        Assert.NotNull(Program.Find("NoticeDataReset"));
+
+        page.OnClickBtnState((int)SettingPage.Setting.Logout);
+        Tap("BtnYes");
+        Assert.False(GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated());
+        Assert.Equal(User.localUser.Guest, Core.instance.SDM.GetLocalUser());
+
+        Tap("BtnRemoveAD");
+        Assert.Equal("Purchase", page.title.text);
+        page.OnClickBtnState((int)SettingPage.Setting.Setting);
+        Tap("BtnClose");
+        Assert.False(page.gameObject.activeSelf);
+        Assert.Equal("True,True,Eng", File.ReadAllText(SettingIni).Trim());
+    }
+
+    [Fact]
+    public void ChoosingALanguageSavesItAndReloadsMainInIt()
+    {
+        ToMain();
+        var oldMain = MainUI.instance;
+        Tap("BtnSetting");
+        Tap("BtnLanguage");
+        Tap("BtnKor");
+        Assert.True(Host.RunUntil(() => MainUI.instance != oldMain && Program.InScene(SceneName.Main), 300));
+        Assert.Equal("True,True,Kor", File.ReadAllText(SettingIni).Trim());
+        Tap("BtnSetting");
+        Assert.Equal("설정", MainUI.instance.setting.title.text);
+        Assert.Equal("Kor", new Option().CurrentLanguage());
+    }
+
+    [Fact]
+    public void OptionsComeFromSettingIniOrTheDeviceLanguageAndSwitchTheSound()
+    {
+        Application.systemLanguage = SystemLanguage.Korean;
+        try
+        {
+            ToMain();
+            Assert.Equal("Kor", Core.instance.option.CurrentLanguage());
+            Assert.Equal("Korean", Core.instance.GetDeviceLanguage());
+            Assert.Null(Program.Find("Logo").GetComponent<SpriteRenderer>().sprite);
+
+            File.WriteAllText(SettingIni, "False,False,Eng\n");
+            var option = new Option();
+            Assert.Equal("Eng", option.CurrentLanguage());
+            Core.instance.option = option;
+            option.SetOptionFromSetting();
+            Assert.True(SoundManager.instance.bgm.mute);
+            Core.instance.SRM.GetAudioData("Get_Item", out var clip);
+            SoundManager.instance.PlayGameEFX(clip);
+            Assert.All(SoundManager.instance.efx, s => Assert.Empty(s.oneShots));
+
+            Application.systemLanguage = SystemLanguage.English;
+            File.WriteAllText(SettingIni, "True,True,Kor\n");
+            Assert.Equal("Eng", new Option().CurrentLanguage());
+        }
+        finally { Application.systemLanguage = SystemLanguage.English; }
+    }
+
+    [Fact]
+    public void LocalisersFollowTheCurrentLanguage()
+    {
+        ToMain();
+        Assert.Equal("Logo_E", Program.Find("Logo").GetComponent<SpriteRenderer>().sprite.name);
+        Text label = null;
+        Host.Build(() =>
+        {
+            var convert = Scenes.Add<ConvertTextLanguage>("Quest");
+            label = Scenes.Label("QuestText", convert.transform);
+            convert.convertText = new[] { new ConvertTextLanguage.GameTextLanguage { textBox = label, index = "quest00" } };
+        });
+        Host.Frames(3);
+        Assert.Equal("Get out of the room", label.text);
+    }
+}
+
+public class UserDataTests : GameTest
+{
+    [Fact]
+    public void ChapterClearOnlyRisesWithinRangeAndIsKeptLocallyAndInTheCloud()
+    {
+        ToMain();
+        var user = Core.instance.user;
+        var sdm = Core.instance.SDM;
+        Assert.True(sdm.CheckingFirstAccess());
+        sdm.SetAccessInfoFromPlayerPrefs();
+        Assert.False(sdm.CheckingFirstAccess());
+        Assert.Equal(User.localUser.FirstAccess, sdm.GetLocalUser());
+
+        user.CurrentChapterClear = 3;
+        user.CurrentChapterClear = 1;
+        user.CurrentChapterClear = 8;
+        user.CurrentChapterClear = -2;
+        Assert.Equal(3, user.CurrentChapterClear);
+        Assert.Equal(3, sdm.GetChapterClearFromPlayerPrefs());
+        Assert.Contains("\"ChapterClear\":3", File.ReadAllText(Path.Combine(Application.persistentDataPath, "SavedGames", "GoogleSaveData.bin")));
+
+        user.CurrentRemoveAD = true;
+        user.DonatedBuy = true;
+        user.UserState = User.localUser.Login;
+        var again = new User(sdm);
+        Assert.True(again.CurrentRemoveAD && again.DonatedBuy);
+        Assert.Equal(3, again.CurrentChapterClear);
+        Assert.Equal(User.localUser.Login, sdm.GetLocalUser());
+
+        user.InitializeUserData();
+        Assert.Equal(-1, user.CurrentChapterClear);
+    }
+}
+
+public class SoundTests : GameTest
+{
+    [Fact]
+    public void BgmPausesAndResumesEffectsRotateAndMixersFollowTheChapter()
+    {
+        ToMain();
+        var sound = SoundManager.instance;
+        Assert.True(Core.instance.SRM.GetAudioData("Get_Item", out var clip));
+        sound.PauseGameBGM();
+        sound.ReplayGameBGM();
+        Assert.False(sound.bgm.isPlaying);
+
+        sound.PlayGameBGM(clip);
+        sound.PauseGameBGM();
+        Assert.False(sound.bgm.isPlaying);
+        sound.ReplayGameBGM();
+        Assert.True(sound.bgm.isPlaying);
+
+        for (int i = 0; i < 4; i++) sound.PlayGameEFX(clip);
+        Assert.Equal(new[] { 2, 1, 1 }, sound.efx.Select(s => s.oneShots.Count));
+
+        sound.SetOutput(0);
+        Assert.Equal("BGM", sound.bgm.outputAudioMixerGroup.name);
+        Assert.Equal("SFX", sound.efx[2].outputAudioMixerGroup.name);
+        sound.SetOutput(4);
+        Assert.Equal("SFX_Sub", sound.efx[0].outputAudioMixerGroup.name);
+
+        Core.instance.RM.LoadSoundResource("Chapter_3");
+        sound.PlaySteps();
+        Host.Frames(10);
+        Assert.StartsWith("CH3_WalkingBackStreet", sound.efx[1].oneShots.Last().name);
+    }
+}
