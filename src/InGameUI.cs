@@ -51,16 +51,9 @@ public class InGameUI : MonoBehaviour
         BackFromMinigame.SetActive(value);
     }
 
-    /// <summary>
-    /// Shows the page once and waits for its answer; calls while it is open do nothing.
-    /// </summary>
     public void OpenFunPage()
     {
-        if (FunPage.gameObject.activeSelf)
-            return;
-
         FunPage.gameObject.SetActive(true);
-        FunPage.EndChapterAsked();
     }
 
     public void OnClickBuyInfo()

@@ -212,7 +212,10 @@ public static partial class Scenes
         return root;
     }
 
-    /// <summary>The in-game HUD. The "was it fun?" page stands beside it, so it stays up when the HUD is hidden.</summary>
+    /// <summary>
+    /// The in-game HUD. The "was it fun?" page stands beside it, so it stays up over the Lobby that the
+    /// end of a chapter loads, when the HUD is hidden.
+    /// </summary>
     static GameObject InGameUIPrefab()
     {
         var root = Host.Prefab("InGameUICanvas");
@@ -335,11 +338,10 @@ public static partial class Scenes
         Button("BtnFun", ask.transform, page, "OnClickFun");
         Button("BtnNoFun", ask.transform, page, "OnClickNoFun");
         var fun = Obj("Fun", t, false);
-        Button("BtnReviewGo", fun.transform, page, "OnClickReviewGo");
-        Button("BtnNoReviewGo", fun.transform, page, "OnClickNoReviewGo");
         var noFun = Obj("NoFun", t, false);
-        Button("BtnMailGo", noFun.transform, page, "OnClickMailGo");
-        Button("BtnNoMailGo", noFun.transform, page, "OnClickNoMailwGo");
+        // Each answer also closes the page.
+        foreach (var (name, panel, method) in new[] { ("BtnReviewGo", fun, "OnClickReviewGo"), ("BtnNoReviewGo", fun, "OnClickNoReviewGo"), ("BtnMailGo", noFun, "OnClickMailGo"), ("BtnNoMailGo", noFun, "OnClickNoMailwGo") })
+            Button(name, panel.transform, page, method).onClick.AddPersistentListener(page.gameObject, "SetActive", false);
         return Set(page, new { Fun = fun, NoFun = noFun, Ask = ask, Panel = Obj("Panel", t) });
     }
 

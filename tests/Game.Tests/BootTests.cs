@@ -78,13 +78,6 @@ public class BootFlowTests : GameTest
         Assert.True(LoadSceneManager.instance.IsInGameScene());
     }
 
-    static void Escape()
-    {
-        Host.KeyDown(KeyCode.Escape);
-        Host.Frames(2);
-        Host.RunUntil(() => !Program.Loading(), 3000);
-    }
-
     [Fact]
     public void EscapeTogglesTheEndPanelClosesTheSettingPageAndLeavesTheLobby()
     {

@@ -173,3 +173,63 @@ public class SoundTests : GameTest
         Assert.StartsWith("CH3_WalkingBackStreet", sound.efx[1].oneShots.Last().name);
     }
 }
+
+public class ChapterSelectTests : GameTest
+{
+    static ButtonChapter Chapter(int n) => Program.Find("Button " + n).GetComponentInParent<ButtonChapter>();
+
+    static void ReenterLobby()
+    {
+        if (Program.InScene(SceneName.Lobby)) Escape();
+        else LoadSceneManager.instance.LoadScene(SceneName.Main);
+        Host.Frames(2);
+        Host.RunUntil(() => !Program.Loading(), 3000);
+        Tap("BtnStart");
+    }
+
+    [Fact]
+    public void LockedReplayDonationAndConstructionChapters()
+    {
+        ToLobby();
+        Assert.Equal(10, Object.FindObjectsOfType<ButtonChapter>().Length);
+        Assert.Equal("Chapter 0", Program.Find("Num").GetComponent<Text>().text);
+        Tap("Button 1");
+        Assert.True(Program.InScene(SceneName.Lobby));
+
+        Core.instance.user.CurrentChapterClear = 7;
+        ReenterLobby();
+        Tap("Button 7");
+        Assert.True(LobbyUI.instance.DonatePanel.activeSelf);
+        Assert.True(Program.InScene(SceneName.Lobby));
+        Tap("Button 8");
+        Assert.True(LobbyUI.instance.Construction.activeSelf);
+
+        Tap("Button 3");
+        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Chapter_3), 600));
+        Assert.False(Core.instance.ASM.IsOnAutoSave);
+        Assert.Equal(3, LoadSceneManager.instance.curChapter);
+    }
+
+    [Fact]
+    public void TheNextChapterWithASaveAsksContinueOrNew()
+    {
+        ToLobby();
+        var asm = Core.instance.ASM;
+        asm.CreateNewData(0);
+        asm.Data.routeData.Push("Room");
+        Tap("Button 0");
+        Assert.True(LobbyUI.instance.UIContinueOrNew.activeSelf);
+        Tap("BtnContinue");
+        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Chapter_0), 600));
+        Assert.True(LoadSceneManager.instance.GameContinue && asm.IsOnAutoSave);
+        Assert.Single(asm.Data.routeData);
+
+        ReenterLobby();
+        Assert.False(LobbyUI.instance.UIContinueOrNew.activeSelf);
+        Tap("Button 0");
+        Tap("BtnNew");
+        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Chapter_0), 600));
+        Assert.False(LoadSceneManager.instance.GameContinue);
+        Assert.Empty(asm.Data.routeData);
+    }
+}

@@ -69,6 +69,13 @@ public abstract class GameTest : IDisposable
         Host.Tap(Host.ScreenPoint(go, cam));
     }
 
+    protected static void Escape()
+    {
+        Host.KeyDown(KeyCode.Escape);
+        Host.Frames(2);
+        Host.RunUntil(() => !Program.Loading(), 3000);
+    }
+
     protected static void ToLobby()
     {
         ToMain();
