@@ -31,6 +31,14 @@ public static partial class Scenes
         return go;
     }
 
+    static GameObject Wall(string name, float x, Transform parent)
+    {
+        var wall = Obj(name, parent);
+        wall.transform.position = new Vector3(x, 0, 0);
+        wall.AddComponent<BoxCollider>();
+        return wall;
+    }
+
     static void Chapter()
     {
         var name = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
@@ -55,7 +63,10 @@ public static partial class Scenes
         lampOn.AddComponent<FadeObject>().fadeTime = 0.5f;
         var room = Room("Room", engine.transform, CameraMoveType.Width,
             Thing("Desk", -3, -1), Thing("Door", 0, 0), drawer.gameObject, Thing("Safe", -1, -2), lamp, lampOn, Thing("Window", 4, 0));
-        var desk = Room("DeskView", engine.transform, CameraMoveType.Fix, Thing("Key", -1, 0), Thing("Note", 1, 0), Thing("Letter", 0, 1));
+        // The camera slides between the walls, as far as they stay out of view.
+        Set(room, new { LeftTopWall = Wall("LeftTopWall", -12, room.transform), RightDownWall = Wall("RightDownWall", 12, room.transform) });
+        var desk = Room("DeskView", engine.transform, CameraMoveType.Height, Thing("Key", -1, 0), Thing("Note", 1, 0), Thing("Letter", 0, 1));
+        Set(desk, new { LeftTopWall = Wall("LeftTopWall", 0, desk.transform), RightDownWall = Wall("RightDownWall", 0, desk.transform) });
 
         var credit = Obj("EndingCredit", null, false).AddComponent<EndingCredit>();
         Set(credit, new { RollUpObj = Obj("RollUp", credit.transform), EndTextObj = Obj("EndText", credit.transform), EndPos = 1f });

@@ -79,3 +79,39 @@ public class ChapterTests : GameTest
         }
     }
 }
+
+public class ChapterInputTests : GameTest
+{
+    [Fact]
+    public void DragsMoveTheCameraByTheScenesMoveTypeAndTapsPick()
+    {
+        var engine = ToChapter(0);
+        Host.RunUntil(() => Program.Find("NarrationButton") != null, 300);
+        Tap("NarrationButton");
+        Host.Frames(3);
+        var pivot = engine.currentScene.camPivot.transform;
+        var middle = new Vector2(640, 360);
+
+        Host.Drag(middle, middle + new Vector2(-20, 0));
+        Assert.Equal(2f, pivot.position.x, 3);
+        Assert.Equal("Room", engine.currentScene.name);
+
+        Tap("Desk");
+        var deskPivot = engine.currentScene.camPivot.transform;
+        Host.Drag(middle, middle + new Vector2(0, 100));
+        Assert.Equal(-1f, deskPivot.position.x, 3);
+        engine.GoBack();
+
+        Tap("Window");
+        var hall = engine.currentScene.camPivot.transform;
+        Host.Drag(middle, middle + new Vector2(128, 0));
+        Assert.Equal(360f - 3f, hall.eulerAngles.y, 2);
+
+        var input = Core.instance.input;
+        input.InGameInputSet(input.GameCam, input.CenterPivot, CameraMoveType.Fix);
+        Host.Drag(middle, middle + new Vector2(-300, 0));
+        Assert.Equal(360f - 3f, hall.eulerAngles.y, 2);
+        Host.Tap(Host.ScreenPoint(Program.Find("HallDoor"), input.GameCam));
+        Assert.True(HRManager.instance.MEI.IsPlayingMultiaction);
+    }
+}
