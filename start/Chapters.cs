@@ -56,13 +56,14 @@ public static partial class Scenes
 
         var drawer = Thing("Drawer", 2, -1).AddComponent<ActionObject>();
         Set(drawer, new { moveOffset = new Vector3(0, -1, 0), moveTime = 0.5f });
-        Thing("Painting", -2, 2).AddComponent<ShakeObject>();
+        var painting = Thing("Painting", -2, 2);
+        painting.AddComponent<ShakeObject>();
         var lamp = Thing("Lamp", 3, 2);
         lamp.AddComponent<FadeObject>().fadeTime = 0.5f;
         var lampOn = Thing("LampOn", 3, 2, false);
         lampOn.AddComponent<FadeObject>().fadeTime = 0.5f;
         var room = Room("Room", engine.transform, CameraMoveType.Width,
-            Thing("Desk", -3, -1), Thing("Door", 0, 0), drawer.gameObject, Thing("Safe", -1, -2), lamp, lampOn, Thing("Window", 4, 0));
+            Thing("Desk", -3, -1), Thing("Door", 0, 0), drawer.gameObject, painting, Thing("Safe", -1, -2), lamp, lampOn, Thing("Window", 4, 0));
         // The camera slides between the walls, as far as they stay out of view.
         Set(room, new { LeftTopWall = Wall("LeftTopWall", -12, room.transform), RightDownWall = Wall("RightDownWall", 12, room.transform) });
         var desk = Room("DeskView", engine.transform, CameraMoveType.Height, Thing("Key", -1, 0), Thing("Note", 1, 0), Thing("Letter", 0, 1));

@@ -115,3 +115,222 @@ public class ChapterInputTests : GameTest
         Assert.True(HRManager.instance.MEI.IsPlayingMultiaction);
     }
 }
+
+public class ChapterActionTests : GameTest
+{
+    static MultiActionEventInfo MEI => HRManager.instance.MEI;
+    static AutoSaveManager.AutoSaveData Saved => Core.instance.ASM.Data;
+    static string Info => DialogueBoxManager.instance.informationBoxController.dialogueText.text;
+
+    static ChapterEngine Play()
+    {
+        var engine = ToChapter(0);
+        Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 300));
+        Tap("NarrationButton");
+        Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
+        return engine;
+    }
+
+    [Fact]
+    public void ObjectsMoveShakeSwitchAndFadeAsTheirRowsSay()
+    {
+        var engine = Play();
+        var drawer = Program.Find("Drawer");
+        Tap("Drawer");
+        Assert.False(Core.instance.input.pickingEnable);
+        Assert.True(Host.RunUntil(() => drawer.GetComponent<ActionObject>().doneAction, 60));
+        Assert.Equal(new Vector3(2, -2, 0), drawer.transform.position);
+        Assert.True(Core.instance.input.pickingEnable);
+        Assert.Contains("Drawer", Saved.objMoveData);
+        MEI.IsProgressable = false;
+        Tap("Drawer");
+        Assert.Equal(new Vector3(2, -1, 0), drawer.transform.position);
+        Assert.True(MEI.IsProgressable);
+
+        var painting = Program.Find("Painting");
+        MEI.IsProgressable = false;
+        Tap("Painting");
+        Assert.True(Host.RunUntil(() => painting.transform.position != new Vector3(-2, 2, 0), 60));
+        Assert.True(Host.RunUntil(() => MEI.IsProgressable, 120));
+        Assert.Equal(new Vector3(-2, 2, 0), painting.transform.position);
+
+        Tap("Lamp");
+        Assert.Null(Program.Find("Lamp"));
+        Assert.NotNull(Program.Find("LampOn"));
+        Assert.False(Saved.objActiveData["Lamp"]);
+        Assert.True(Saved.objActiveData["LampOn"]);
+        var lampOn = Program.Find("LampOn");
+        Tap("LampOn");
+        Host.Frames(10);
+        Assert.InRange(lampOn.GetComponent<SpriteRenderer>().color.a, 0.01f, 0.99f);
+        Assert.True(Host.RunUntil(() => !lampOn.activeSelf, 60));
+        Assert.False(Saved.objActiveData["LampOn"]);
+        HRManager.instance.PlayAction("ActiveObjectFade", "LampOn");
+        Assert.True(Host.RunUntil(() => lampOn.GetComponent<SpriteRenderer>().color.a == 1f, 60));
+        Assert.True(lampOn.activeSelf);
+
+        HRManager.instance.PlayAction("UnActiveObject", "Painting");
+        Assert.False(painting.activeSelf);
+        HRManager.instance.PlayAction("ActiveObject", "Painting");
+        Assert.True(painting.activeSelf);
+    }
+
+    [Fact]
+    public void ConditionsPickTheRowThatHolds()
+    {
+        var engine = Play();
+        Tap("Door");
+        Assert.Equal("The door is locked.", Info);
+        Tap("Lamp");
+        Tap("Door");
+        Assert.Equal("The door is locked.", Info);
+        Tap("Drawer");
+        Host.Frames(40);
+        Tap("Door");
+        Assert.Equal("A key is needed.", Info);
+
+        HRManager.instance.PlayAction("UnActiveZoomIn", "DeskView");
+        Tap("Desk");
+        Assert.Equal("The desk cannot be reached.", Info);
+        Assert.Equal("Room", engine.currentScene.name);
+        HRManager.instance.PlayAction("ActiveZoomIn", "DeskView");
+        Assert.True(Saved.zoomInData["DeskView"]);
+        Tap("Desk");
+        Assert.Equal("DeskView", engine.currentScene.name);
+
+        Tap("Letter");
+        Assert.Contains("Item_Letter", Saved.itemData);
+        Core.instance.user.currentSelectObject = "Item_Letter";
+        HRManager.instance.PlayAction("ActiveObject", "Letter");
+        Tap("Letter");
+        Assert.Equal("An old letter.", Info);
+
+        engine.GoBack();
+        Tap("Safe");
+        Host.Frames(2);
+        Assert.True(engine.currentMinigameScene.gameObject.activeSelf);
+        engine.currentMinigameScene.IsDone = true;
+        Tap("BackFromMinigame");
+        Tap("Safe");
+        Assert.Equal("The safe is empty.", Info);
+    }
+
+    [Fact]
+    public void EveryOtherActionTypeDoesItsPart()
+    {
+        var engine = Play();
+        var ui = InGameUI.instance;
+        var play = (System.Action<string, string>)((action, target) => HRManager.instance.PlayAction(action, target));
+
+        play("UnableInput", "");
+        Assert.False(Core.instance.input.inputEnable || Core.instance.input.pickingEnable);
+        play("AbleInput", "");
+        Assert.True(Core.instance.input.inputEnable && Core.instance.input.pickingEnable);
+
+        MEI.IsProgressable = false;
+        play("NoneAction", "");
+        Assert.True(MEI.IsProgressable);
+        MEI.IsProgressable = false;
+        play("Count", "");
+        Assert.True(MEI.IsProgressable);
+
+        play("ChangeGameBGM", "Get_Item");
+        Assert.True(SoundManager.instance.bgm.isPlaying);
+        Assert.Equal("Get_Item", Saved.BGM);
+        play("PlayGameEFX", "Get_Item");
+        Assert.Contains(SoundManager.instance.efx, s => s.oneShots.Count > 0);
+
+        play("ChangeBG", "White");
+        Assert.Equal("White", ui.background.BG_Main.sprite.name);
+        Assert.True(ui.background.BG_Sub.gameObject.activeSelf);
+        play("FadeIn", "Black");
+        Assert.True(ui.background.BG_Main.color.a < 0.1f);
+        Host.Frames(40);
+        Assert.Equal("Black", ui.background.BG_Main.sprite.name);
+        Assert.Equal(1f, ui.background.BG_Main.color.a);
+        Assert.Equal(0f, ui.background.BG_Sub.color.a);
+        play("FadeOut", "");
+        Host.Frames(40);
+        Assert.Equal(0f, ui.background.BG_Main.color.a);
+        play("ShowCutScene", "Cut1");
+        Host.Frames(40);
+        Assert.Equal(1f, ui.cutScene.Image_CutScene.color.a);
+        play("HideCutScene", "");
+        Host.Frames(40);
+        Assert.Equal(0f, ui.cutScene.Image_CutScene.color.a);
+
+        play("GetItemNoPopupSelf", "Item_Key");
+        play("GetItemNoSelf", "Item_Letter");
+        Assert.NotNull(Program.Find("PopupInformationBox"));
+        Assert.Equal(new[] { "Item_Key", "Item_Letter" }, Saved.itemData);
+        Assert.NotNull(Program.Find("Desk"));
+
+        play("ZoomIn", "DeskView");
+        play("ZoomIn", "Hall");
+        play("UntrackScene", "");
+        Assert.Equal(new[] { "DeskView", "Room" }, engine.traceScene);
+        Assert.Equal("DeskView", engine.currentScene.name);
+        play("ZoomOut", "");
+        Assert.Equal("Room", engine.currentScene.name);
+
+        play("ShakeObject", "Painting");
+        play("MiniGame", "CH0_NumberLock");
+        Host.Frames(2);
+        Assert.True(engine.currentMinigameScene.gameObject.activeSelf);
+        play("MiniGameOut", "");
+        Assert.False(engine.currentMinigameScene.gameObject.activeSelf);
+
+        play("Dialogue", "Dlg_Note_01");
+        Assert.NotNull(Program.Find("ConversationBox"));
+        play("Narration", "Nar_Intro");
+        Assert.NotNull(Program.Find("NarrationBox"));
+        Assert.Null(Program.Find("ConversationBox"));
+        play("Bogus", "");
+        Assert.Contains(Debug.lines, l => l.Contains("Exception action : Bogus"));
+    }
+
+    static MultiActionEventInfo Chain(string rows)
+    {
+        Core.instance.GSM.SetScriptData("MultiActionList.json", "{" + rows + "}");
+        return MEI;
+    }
+
+    static string Row(string key, string next, int delay, string action, string target, float value = 0) =>
+        $"\"{key}\":{{\"Index\":\"{key}\",\"NextIndex\":\"{next}\",\"DelayType\":\"{delay}\",\"DelayValue\":\"{value}\",\"ActionEventType\":\"{action}\",\"ActTarget\":\"{target}\"}}";
+
+    [Fact]
+    public void ChainRowsWaitAsTheirDelayTypeSays()
+    {
+        Play();
+        var mei = Chain(string.Join(",",
+            Row("A", "B", 0, "UnableInput", ""),
+            Row("B", "C", 0, "ActiveObject", "LampOn"),
+            Row("C", "D", 1, "MoveObject", "Drawer"),
+            Row("D", "E", 1, "Information", "Info_DoorLocked"),
+            Row("E", "F", 3, "UnActiveObject", "Lamp", 1f),
+            Row("F", "end", 2, "AbleInput", "")));
+        mei.PlayMutiAction("A");
+        Host.Frame();
+        Assert.True(Program.Find("LampOn") != null && !Core.instance.input.inputEnable);
+        var drawer = Program.Find("Drawer").GetComponent<ActionObject>();
+        Assert.Null(Program.Find("InformationBox"));
+        Assert.True(Host.RunUntil(() => drawer.doneAction, 60));
+        Host.Frames(2);
+        Assert.NotNull(Program.Find("InformationBox"));
+        Host.Frames(30);
+        Assert.NotNull(Program.Find("Lamp"));
+        Host.Frames(40);
+        Assert.Null(Program.Find("Lamp"));
+        Host.Frames(60);
+        Assert.True(mei.IsPlayingMultiaction);
+        Assert.False(Core.instance.input.inputEnable);
+        mei.TouchInput = true;
+        Assert.True(Host.RunUntil(() => !mei.IsPlayingMultiaction, 30));
+        Assert.True(Core.instance.input.inputEnable);
+
+        Chain(Row("R", "S", 0, "ReverseMoveObject", "Drawer") + "," + Row("S", "end", 1, "NoneAction", ""));
+        mei.PlayMutiAction("R");
+        Assert.True(Host.RunUntil(() => !mei.IsPlayingMultiaction, 30));
+        Assert.False(drawer.doneAction);
+    }
+}
