@@ -147,9 +147,7 @@ public class BookReading : MinigameBase
     public void OnClikcRightButton()
     {
         Debug.Log("hihihihih");
-        // ReadIndex may reach ReadIndexMax itself, one past the last existing key, so the last
-        // step forward asks for keys that SetMaxIndex found missing.
-        if (ReadIndex < ReadIndexMax)
+        if (ReadIndex < ReadIndexMax - 1)
         {
             ReadIndex += 1;
         }
