@@ -63,9 +63,10 @@ public class LetterTests : GameTest
     {
         ToMain();
         var game = OpenMinigame<LetterTray>(TrayScene);
-        DragTo("Letter_0", "Drawer_1", game.sceneCam);
-        Assert.False(game.IsDone);
+        // Letter 1 is drawn on top, so it is taken first wherever the two lie.
         DragTo("Letter_1", "Drawer_2", game.sceneCam);
+        Assert.False(game.IsDone);
+        DragTo("Letter_0", "Drawer_1", game.sceneCam);
 
         Assert.True(game.IsDone);
         Assert.True(Core.instance.ASM.Data.minigameData["CH1_LetterTray"]);
@@ -79,27 +80,27 @@ public class LetterTests : GameTest
         LetterTrayLetter letter0 = game.Letters[0], letter1 = game.Letters[1];
         var drawer0 = Host.FindActive("Drawer_0").GetComponent<LetterTrayDrawer>();
         // Any empty drawer takes a letter, even a wrong one.
-        DragTo("Letter_0", "Drawer_0", game.sceneCam);
-        Assert.Same(drawer0, letter0.Parent);
-
-        Vector3 start = letter1.transform.position;
         DragTo("Letter_1", "Drawer_0", game.sceneCam);
-        Assert.Null(letter1.Parent);
-        Near(start, letter1.transform.position);
+        Assert.Same(drawer0, letter1.Parent);
 
-        // Lifted out and let go over the table, letter 0 goes back into drawer 0.
+        Vector3 start = letter0.transform.position;
+        DragTo("Letter_0", "Drawer_0", game.sceneCam);
+        Assert.Null(letter0.Parent);
+        Near(start, letter0.transform.position);
+
+        // Lifted out and let go over the table, letter 1 goes back into drawer 0.
         Host.Drag(Host.ScreenPoint(drawer0.gameObject, game.sceneCam), game.sceneCam.WorldToScreenPoint(new Vector3(-6, 0, 0)));
         Host.Frames(20);
-        Assert.Same(drawer0, letter0.Parent);
+        Assert.Same(drawer0, letter1.Parent);
         Assert.False(drawer0.IsEmpty);
-        Assert.True(letter0.LetterSmall.activeSelf);
-        Near(drawer0.transform.position, letter0.transform.position);
+        Assert.True(letter1.LetterSmall.activeSelf);
+        Near(drawer0.transform.position, letter1.transform.position);
 
         Press("CH1_ResetBtn", game.sceneCam);
-        Assert.Null(letter0.Parent);
-        Assert.Same(game.LetterParent, letter0.transform.parent);
+        Assert.Null(letter1.Parent);
+        Assert.Same(game.LetterParent, letter1.transform.parent);
         Assert.True(drawer0.IsEmpty);
-        Assert.True(letter0.LetterBig.activeSelf);
+        Assert.True(letter1.LetterBig.activeSelf);
         Assert.False(game.IsDone);
     }
 
