@@ -194,7 +194,7 @@ public class StarSign : MinigameBase
             }
         }
 
-        if(complete == countHole){
+        if(complete == countHole && !IsDone){
             CompleteMinigame();
         }
     }
