@@ -253,12 +253,12 @@ public class PaperGameEngine : ChapterEngine
 
         SetLimitTime(Score);
 
-        StartCoroutine(Timer());
+        StartCoroutine("Timer");
     }
 
     /// <summary>
-    /// IsPaperGameDone guards against repeated calls; it is only set when no multi-action is
-    /// playing, so otherwise later calls can run the result handling again.
+    /// IsPaperGameDone guards against repeated calls. The timer stops at the first call, and a
+    /// success waits until the playing multi-action is over (GameFlowProcess calls again each frame).
     /// </summary>
     public void EndGame(bool IsSuccess)
     {
@@ -267,16 +267,15 @@ public class PaperGameEngine : ChapterEngine
             return;
         }
 
-        if (!HRManager.instance.CheckingMultiActionPlay())
+        StopCoroutine("Timer");
+
+        if (IsSuccess && HRManager.instance.CheckingMultiActionPlay())
         {
-            limitTime = 0;
-
-            // StopCoroutine with a fresh Timer() enumerator does not match the running one; the
-            // running timer ends because limitTime is zeroed just above.
-            StopCoroutine(Timer());
-
-            IsPaperGameDone = true;
+            return;
         }
+
+        limitTime = 0;
+        IsPaperGameDone = true;
 
         if (IsSuccess)
         {
