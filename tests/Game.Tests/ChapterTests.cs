@@ -334,3 +334,232 @@ public class ChapterActionTests : GameTest
         Assert.False(drawer.doneAction);
     }
 }
+
+public class ChapterUITests : GameTest
+{
+    static MultiActionEventInfo MEI => HRManager.instance.MEI;
+    static AutoSaveManager.AutoSaveData Saved => Core.instance.ASM.Data;
+
+    static ChapterEngine Play()
+    {
+        var engine = ToChapter(0);
+        Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 300));
+        Tap("NarrationButton");
+        Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
+        return engine;
+    }
+
+    [Fact]
+    public void AConversationTypesEachLineCompletesOnTapAndAdvances()
+    {
+        Play();
+        var box = DialogueBoxManager.instance.conversationBoxController;
+        Tap("Desk");
+        MEI.IsProgressable = false;
+        Tap("Note");
+        Assert.False(Core.instance.input.pickingEnable);
+        Assert.Equal("Dan", box.nameText.text);
+        Assert.Equal("Dan_Default", box.T_Left.sprite.name);
+        Assert.True(box.T_Left.gameObject.activeSelf && box.Right.gameObject.activeSelf && !box.Left.gameObject.activeSelf);
+        Assert.NotEqual("What is this?", box.dialogueText.text);
+        Tap("DialogueButton");
+        Assert.Equal("What is this?", box.dialogueText.text);
+        Tap("DialogueButton");
+        Assert.Equal("Eva", box.nameText.text);
+        Assert.Equal("Eva_Smile", box.T_Right.sprite.name);
+        Host.Frames(30);
+        Assert.Equal("A note.", box.dialogueText.text);
+        Tap("DialogueButton");
+        Tap("DialogueButton");
+        Tap("DialogueButton");
+        Assert.Null(Program.Find("ConversationBox"));
+        Assert.True(MEI.IsProgressable && Core.instance.input.pickingEnable);
+        Assert.False(DialogueBoxManager.instance.CheckingConversationOn());
+    }
+
+    [Fact]
+    public void ItemsArePickedSelectedShownAndUsedUp()
+    {
+        var engine = Play();
+        var ui = InGameUI.instance;
+        Tap("Desk");
+        Tap("Key");
+        Assert.Null(Program.Find("Key"));
+        var popup = DialogueBoxManager.instance.popupInformationBoxController;
+        Assert.Equal("Key", popup.itemNameText.text);
+        Assert.Equal("A small key.", popup.explanationText.text);
+        Assert.Equal("Item_Key", popup.popupImage.sprite.name);
+        Assert.True(ui.ItemBox.GetIsOpenItemBox());
+        var item = Program.Find("Item_Key");
+        Assert.Equal("Item_Key", item.GetComponent<InventoryItem>().GetName());
+        Assert.Equal(100f, Program.Find("Content").GetComponent<RectTransform>().sizeDelta.y);
+        Tap("PopupButton");
+        Assert.Null(Program.Find("PopupInformationBox"));
+
+        Tap("Item_Key");
+        Assert.Equal("Item_Key", Core.instance.user.currentSelectObject);
+        Assert.Equal("A small key.", DialogueBoxManager.instance.informationBoxController.dialogueText.text);
+        Assert.NotNull(Program.Find("Outline"));
+        Host.Frames(200);
+        Assert.Null(Program.Find("InformationBox"));
+        Tap("BtnClose");
+        Assert.False(ui.ItemBox.GetIsOpenItemBox());
+        Tap("BtnOpen");
+        Assert.True(ui.ItemBox.GetIsOpenItemBox());
+
+        engine.GoBack();
+        Tap("Door");
+        Assert.True(Host.RunUntil(() => !item.activeSelf, 10));
+        Assert.DoesNotContain("Item_Key", Saved.itemData);
+        Assert.Equal(string.Empty, Core.instance.user.currentSelectObject);
+        Assert.Equal(0f, Program.Find("Content").GetComponent<RectTransform>().sizeDelta.y);
+    }
+
+    [Fact]
+    public void ScreenEffectsAndTheTouchTrail()
+    {
+        Play();
+        var effects = EffectManager.instance;
+        var cam = Core.instance.input.GameCam.transform;
+        effects.PlayEffect("CameraShake");
+        Assert.True(Host.RunUntil(() => cam.localPosition != new Vector3(0, 0, -10), 30));
+        Assert.True(Host.RunUntil(() => cam.localPosition == new Vector3(0, 0, -10), 300));
+        effects.PlayEffect("Bleeding");
+        Host.Frames(10);
+        Assert.True(effects.bleed.imgEffect.enabled);
+        Assert.True(Host.RunUntil(() => !effects.bleed.imgEffect.enabled, 60));
+        Assert.Equal(Color.red, effects.bleed.imgEffect.color);
+        effects.PlayEffect("FadeIn");
+        Assert.True(Host.RunUntil(() => !effects.fadeinout.imgBlinder.enabled, 60));
+        Assert.Equal(0f, effects.fadeinout.imgBlinder.color.a);
+
+        EffectUI.instance.gameObject.SetActive(true);
+        var pointers = EffectUI.instance.pointers;
+        Host.MouseDown(new Vector2(100, 100));
+        Host.Frames(30);
+        Host.MouseUp(new Vector2(100, 100));
+        Host.Frame();
+        Assert.Equal(3, pointers.Count(p => p.gameObject.activeSelf));
+        Assert.Equal(new Vector3(100, 100, 0), pointers[2].transform.position);
+        Host.Frames(40);
+        Assert.DoesNotContain(pointers, p => p.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ThePausePageStepsPausesTheMusicAndResumes()
+    {
+        Play();
+        Core.instance.SRM.GetAudioData("Get_Item", out var clip);
+        SoundManager.instance.PlayGameBGM(clip);
+        var pause = InGameUI.instance.Pause;
+        Tap("BtnPause");
+        Assert.False(SoundManager.instance.bgm.isPlaying);
+        Assert.Equal("Pause", pause.title.text);
+        Assert.True(Program.Find("BtnRemoveAD") != null && Program.Find("BtnDonate") != null);
+        Tap("BtnLastDialogue");
+        Assert.Equal("Prologue", pause.title.text);
+        Tap("BtnBack");
+        Assert.Equal("Pause", pause.title.text);
+        Escape();
+        Assert.False(pause.gameObject.activeSelf);
+        Assert.True(SoundManager.instance.bgm.isPlaying);
+
+        Escape();
+        Assert.True(pause.gameObject.activeSelf);
+        Tap("BtnHint");
+        Tap("HintListButton(Clone) 1");
+        Assert.True(Host.RunUntil(() => InGameUI.instance.HintList.ImgHintContent.gameObject.activeSelf, 600));
+        Assert.Equal("The map", InGameUI.instance.HintList.ImgHintContent.txtTitle.text);
+        Tap("BtnBack");
+        Assert.False(InGameUI.instance.HintList.ImgHintContent.gameObject.activeSelf);
+        Tap("BtnBack");
+        Tap("BtnTitle");
+        Assert.Equal("To Title", pause.title.text);
+        Tap("BtnYes");
+        Assert.True(Program.InScene(SceneName.Main));
+    }
+
+    [Fact]
+    public void TheEndOfTheChapterSavesTheClearAsksAndReachesTheLobby()
+    {
+        var engine = Play();
+        Tap("Desk");
+        Tap("Key");
+        Tap("PopupButton");
+        engine.GoBack();
+        Tap("Item_Key");
+        Tap("Door");
+        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Lobby), 600));
+        Assert.Equal(0, Core.instance.user.CurrentChapterClear);
+        Assert.Contains(UnityEngine.Analytics.Analytics.events, e => e.name == "chapter_Clear" && (int)e.data["Chapter"] == 0);
+        var page = InGameUI.instance.FunPage;
+        Assert.True(page.gameObject.activeInHierarchy);
+        Assert.False(InGameUI.instance.gameObject.activeInHierarchy);
+        Tap("BtnFun");
+        Tap("BtnReviewGo");
+        Assert.True(page.IsAsked);
+        Assert.False(page.gameObject.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("ReviewGo"));
+        Assert.StartsWith("https://play.google.com/store/apps/details", Application.openedURLs.Last());
+        Assert.NotNull(Program.Find("Complete"));
+    }
+
+    [Fact]
+    public void TheEndingCreditsRollThenATouchReturnsToMain()
+    {
+        Play();
+        Tap("Window");
+        Tap("HallDoor");
+        Assert.True(Host.RunUntil(() => Program.Find("EndingCredit") != null, 60));
+        Assert.False(InGameUI.instance.gameObject.activeSelf);
+        Host.Frames(60);
+        Assert.True(Program.InScene(SceneName.Chapter_0));
+        Host.MouseDown(new Vector2(10, 10));
+        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Main), 600));
+        Host.MouseUp(new Vector2(10, 10));
+        Assert.Equal(0, Core.instance.user.CurrentChapterClear);
+    }
+}
+
+public class ContinueTests : GameTest
+{
+    [Fact]
+    public void AContinuedChapterRestoresWhatTheAutosaveKept()
+    {
+        var engine = ToChapter(0);
+        Host.RunUntil(() => Program.Find("NarrationButton") != null, 300);
+        Tap("NarrationButton");
+        Host.Frames(5);
+        Tap("Lamp");
+        Tap("Drawer");
+        Host.Frames(40);
+        HRManager.instance.PlayAction("UnActiveZoomIn", "Hall");
+        HRManager.instance.PlayAction("ChangeGameBGM", "Get_Item");
+        Tap("Desk");
+        Tap("Key");
+        Tap("PopupButton");
+        Host.Pause(true);
+
+        InGameUI.instance.Pause.OnClickBtnLobby();
+        Host.Frames(2);
+        Host.RunUntil(() => !Program.Loading(), 3000);
+        SoundManager.instance.bgm.Stop();
+        Tap("Button 0");
+        Tap("BtnContinue");
+        Assert.True(Host.RunUntil(() => ChapterEngine.instance != null && ChapterEngine.instance.GameProcess == InGameStep.GameFlow, 600));
+        engine = ChapterEngine.instance;
+
+        Assert.Equal("DeskView", engine.currentScene.name);
+        Assert.Equal(new[] { "DeskView", "Room" }, engine.traceScene);
+        Assert.Null(Program.Find("Key"));
+        Assert.NotNull(Program.Find("Item_Key"));
+        Assert.False(engine.chapterSceneList["Hall"].isApproachable);
+        Assert.True(SoundManager.instance.bgm.isPlaying);
+        Assert.True(Core.instance.input.inputEnable && Core.instance.input.pickingEnable);
+        engine.GoBack();
+        Assert.Null(Program.Find("Lamp"));
+        Assert.NotNull(Program.Find("LampOn"));
+        Assert.Equal(new Vector3(2, -2, 0), Program.Find("Drawer").transform.position);
+        Assert.True(Program.Find("Drawer").GetComponent<ActionObject>().doneAction);
+    }
+}

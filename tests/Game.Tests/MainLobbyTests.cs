@@ -233,3 +233,40 @@ public class ChapterSelectTests : GameTest
         Assert.Empty(asm.Data.routeData);
     }
 }
+
+public class AutoSaveTests : GameTest
+{
+    [Fact]
+    public void ChangesAreWrittenEveryTenSecondsWhenAllowedAndOnPauseAndQuit()
+    {
+        ToChapter(0);
+        string path = Path.Combine(Application.persistentDataPath, "autoSaveData.json");
+        Assert.Contains("\"currentChapter\": \"0\"", File.ReadAllText(path));
+        Host.RunUntil(() => Program.Find("NarrationButton") != null, 300);
+        Tap("NarrationButton");
+        Host.Frames(5);
+
+        Tap("Lamp");
+        Tap("Safe");
+        Host.Frames(660);
+        Assert.DoesNotContain("LampOn", File.ReadAllText(path));
+        Tap("BackFromMinigame");
+        Assert.True(Host.RunUntil(() => File.ReadAllText(path).Contains("LampOn"), 660));
+
+        Tap("Drawer");
+        Host.Frames(40);
+        Host.Pause(true);
+        Assert.Contains("Drawer", File.ReadAllText(path));
+        Tap("Desk");
+        Host.Quit();
+        Assert.Contains("\"currentScene\": \"DeskView\"", File.ReadAllText(path));
+
+        var asm = Core.instance.ASM;
+        asm.LoadGameData();
+        Assert.True(asm.Data.IsExistData);
+        Assert.Equal(0, asm.Data.currentChapter);
+        Assert.Equal(new[] { "Drawer" }, asm.Data.objMoveData);
+        Assert.True(asm.Data.objActiveData["LampOn"] && !asm.Data.objActiveData["Lamp"]);
+        Assert.Equal(new[] { "DeskView", "Room" }, asm.Data.routeData);
+    }
+}
