@@ -94,15 +94,18 @@ public class SettingsTests : GameTest
     {
         ToMain();
         Assert.Equal("Logo_E", Program.Find("Logo").GetComponent<SpriteRenderer>().sprite.name);
-        Text label = null;
+        Text label = null, earned = null;
         Host.Build(() =>
         {
             var convert = Scenes.Add<ConvertTextLanguage>("Quest");
             label = Scenes.Label("QuestText", convert.transform);
             convert.convertText = new[] { new ConvertTextLanguage.GameTextLanguage { textBox = label, index = "quest00" } };
+            earned = Scenes.Label("EarnedTotalTime", convert.transform);
+            convert.gameObject.AddComponent<OfficeDoorLocallizer>().EarnedTotalTime = earned;
         });
         Host.Frames(3);
         Assert.Equal("Get out of the room", label.text);
+        Assert.Equal("Earned Time", earned.text);
     }
 }
 
