@@ -8,10 +8,12 @@ using Xunit;
 public class ChapterTests : GameTest
 {
     static ChapterEngine Engine => ChapterEngine.instance;
-    static MultiActionEventInfo MEI => HRManager.instance.MEI;
 
-    /// <summary>Starts chapter 0 and closes its intro narration, after which input is on.</summary>
-    static ChapterEngine Play()
+    static bool Shown(string name) => Program.Find(name) != null;
+    static string Info => DialogueBoxManager.instance.informationBoxController.dialogueText.text;
+
+    [Fact]
+    public void ScenesZoomGoBackChangePlaceAndOpenAMinigame()
     {
         var engine = ToChapter(0);
         Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 300));
@@ -20,16 +22,6 @@ public class ChapterTests : GameTest
         Tap("NarrationButton");
         Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
         Assert.True(Core.instance.input.inputEnable && Core.instance.input.pickingEnable);
-        return engine;
-    }
-
-    static bool Shown(string name) => Program.Find(name) != null;
-    static string Info => DialogueBoxManager.instance.informationBoxController.dialogueText.text;
-
-    [Fact]
-    public void ScenesZoomGoBackChangePlaceAndOpenAMinigame()
-    {
-        var engine = Play();
         Assert.Equal(InGameStep.GameFlow, engine.GameProcess);
         Assert.Equal(new[] { "Room" }, engine.traceScene);
         Assert.False(engine.minigameSceneList["CH0_NumberLock"].gameObject.activeSelf);
@@ -63,7 +55,7 @@ public class ChapterTests : GameTest
     [Fact]
     public void CameraInAndOutPulseTheZoomAndLetTheChainGoOn()
     {
-        Play();
+        PlayChapter0();
         var cam = Core.instance.input.GameCam;
         float size = cam.orthographicSize;
         foreach (var action in new[] { "CameraIn", "CameraOut" })
@@ -85,10 +77,7 @@ public class ChapterInputTests : GameTest
     [Fact]
     public void DragsMoveTheCameraByTheScenesMoveTypeAndTapsPick()
     {
-        var engine = ToChapter(0);
-        Host.RunUntil(() => Program.Find("NarrationButton") != null, 300);
-        Tap("NarrationButton");
-        Host.Frames(3);
+        var engine = PlayChapter0();
         var pivot = engine.currentScene.camPivot.transform;
         var middle = new Vector2(640, 360);
 
@@ -118,23 +107,12 @@ public class ChapterInputTests : GameTest
 
 public class ChapterActionTests : GameTest
 {
-    static MultiActionEventInfo MEI => HRManager.instance.MEI;
-    static AutoSaveManager.AutoSaveData Saved => Core.instance.ASM.Data;
     static string Info => DialogueBoxManager.instance.informationBoxController.dialogueText.text;
-
-    static ChapterEngine Play()
-    {
-        var engine = ToChapter(0);
-        Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 300));
-        Tap("NarrationButton");
-        Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
-        return engine;
-    }
 
     [Fact]
     public void ObjectsMoveShakeSwitchAndFadeAsTheirRowsSay()
     {
-        var engine = Play();
+        var engine = PlayChapter0();
         var drawer = Program.Find("Drawer");
         Tap("Drawer");
         Assert.False(Core.instance.input.pickingEnable);
@@ -178,7 +156,7 @@ public class ChapterActionTests : GameTest
     [Fact]
     public void ConditionsPickTheRowThatHolds()
     {
-        var engine = Play();
+        var engine = PlayChapter0();
         Tap("Door");
         Assert.Equal("The door is locked.", Info);
         Tap("Lamp");
@@ -218,7 +196,7 @@ public class ChapterActionTests : GameTest
     [Fact]
     public void EveryOtherActionTypeDoesItsPart()
     {
-        var engine = Play();
+        var engine = PlayChapter0();
         var ui = InGameUI.instance;
         var play = (System.Action<string, string>)((action, target) => HRManager.instance.PlayAction(action, target));
 
@@ -301,7 +279,7 @@ public class ChapterActionTests : GameTest
     [Fact]
     public void ChainRowsWaitAsTheirDelayTypeSays()
     {
-        Play();
+        PlayChapter0();
         var mei = Chain(string.Join(",",
             Row("A", "B", 0, "UnableInput", ""),
             Row("B", "C", 0, "ActiveObject", "LampOn"),
@@ -337,22 +315,11 @@ public class ChapterActionTests : GameTest
 
 public class ChapterUITests : GameTest
 {
-    static MultiActionEventInfo MEI => HRManager.instance.MEI;
-    static AutoSaveManager.AutoSaveData Saved => Core.instance.ASM.Data;
-
-    static ChapterEngine Play()
-    {
-        var engine = ToChapter(0);
-        Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 300));
-        Tap("NarrationButton");
-        Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
-        return engine;
-    }
 
     [Fact]
     public void AConversationTypesEachLineCompletesOnTapAndAdvances()
     {
-        Play();
+        PlayChapter0();
         var box = DialogueBoxManager.instance.conversationBoxController;
         Tap("Desk");
         MEI.IsProgressable = false;
@@ -380,7 +347,7 @@ public class ChapterUITests : GameTest
     [Fact]
     public void ItemsArePickedSelectedShownAndUsedUp()
     {
-        var engine = Play();
+        var engine = PlayChapter0();
         var ui = InGameUI.instance;
         Tap("Desk");
         Tap("Key");
@@ -418,7 +385,7 @@ public class ChapterUITests : GameTest
     [Fact]
     public void ScreenEffectsAndTheTouchTrail()
     {
-        Play();
+        PlayChapter0();
         var effects = EffectManager.instance;
         var cam = Core.instance.input.GameCam.transform;
         effects.PlayEffect("CameraShake");
@@ -448,7 +415,7 @@ public class ChapterUITests : GameTest
     [Fact]
     public void ThePausePageStepsPausesTheMusicAndResumes()
     {
-        Play();
+        PlayChapter0();
         Core.instance.SRM.GetAudioData("Get_Item", out var clip);
         SoundManager.instance.PlayGameBGM(clip);
         var pause = InGameUI.instance.Pause;
@@ -482,7 +449,7 @@ public class ChapterUITests : GameTest
     [Fact]
     public void TheEndOfTheChapterSavesTheClearAsksAndReachesTheLobby()
     {
-        var engine = Play();
+        var engine = PlayChapter0();
         Tap("Desk");
         Tap("Key");
         Tap("PopupButton");
@@ -507,7 +474,7 @@ public class ChapterUITests : GameTest
     [Fact]
     public void TheEndingCreditsRollThenATouchReturnsToMain()
     {
-        Play();
+        PlayChapter0();
         Tap("Window");
         Tap("HallDoor");
         Assert.True(Host.RunUntil(() => Program.Find("EndingCredit") != null, 60));
@@ -526,10 +493,7 @@ public class ContinueTests : GameTest
     [Fact]
     public void AContinuedChapterRestoresWhatTheAutosaveKept()
     {
-        var engine = ToChapter(0);
-        Host.RunUntil(() => Program.Find("NarrationButton") != null, 300);
-        Tap("NarrationButton");
-        Host.Frames(5);
+        PlayChapter0();
         Tap("Lamp");
         Tap("Drawer");
         Host.Frames(40);
@@ -547,7 +511,7 @@ public class ContinueTests : GameTest
         Tap("Button 0");
         Tap("BtnContinue");
         Assert.True(Host.RunUntil(() => ChapterEngine.instance != null && ChapterEngine.instance.GameProcess == InGameStep.GameFlow, 600));
-        engine = ChapterEngine.instance;
+        var engine = ChapterEngine.instance;
 
         Assert.Equal("DeskView", engine.currentScene.name);
         Assert.Equal(new[] { "DeskView", "Room" }, engine.traceScene);

@@ -242,12 +242,9 @@ public class AutoSaveTests : GameTest
     [Fact]
     public void ChangesAreWrittenEveryTenSecondsWhenAllowedAndOnPauseAndQuit()
     {
-        ToChapter(0);
+        PlayChapter0();
         string path = Path.Combine(Application.persistentDataPath, "autoSaveData.json");
         Assert.Contains("\"currentChapter\": \"0\"", File.ReadAllText(path));
-        Host.RunUntil(() => Program.Find("NarrationButton") != null, 300);
-        Tap("NarrationButton");
-        Host.Frames(5);
 
         Tap("Lamp");
         Tap("Safe");

@@ -92,4 +92,17 @@ public abstract class GameTest : IDisposable
         Assert.True(Host.RunUntil(() => ChapterEngine.instance != null && ChapterEngine.instance.GameProcess == InGameStep.GameFlow, 600), "chapter not started");
         return ChapterEngine.instance;
     }
+
+    protected static MultiActionEventInfo MEI => HRManager.instance.MEI;
+    protected static AutoSaveManager.AutoSaveData Saved => Core.instance.ASM.Data;
+
+    /// <summary>Starts chapter 0 and closes its intro narration, after which input is on again.</summary>
+    protected static ChapterEngine PlayChapter0()
+    {
+        var engine = ToChapter(0);
+        Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 300));
+        Tap("NarrationButton");
+        Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
+        return engine;
+    }
 }
