@@ -110,6 +110,8 @@ public class TrainDeskMap : MinigameBase
 
     protected override void OnClickEnd() {
 
+        mouseState = false;
+
         if (null != target)
         {
             if (!target.CompareTag("TrainDeskMapPoint")) return;
@@ -141,8 +143,6 @@ public class TrainDeskMap : MinigameBase
             }
 
         }
-
-        mouseState = false;
 
     }
 
