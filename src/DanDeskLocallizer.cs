@@ -21,7 +21,7 @@ public class DanDeskLocallizer : MonoBehaviour
         {
             Eva.text = "Eva";
             Eva_2.text = "Eva";
-            Bethel.text = "Bthel";
+            Bethel.text = "Bethel";
             Molly.text = "Molly";
             Rothem.text = "Rothem";
             Rothem2.text = "Rothem";
