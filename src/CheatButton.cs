@@ -11,10 +11,10 @@ public class CheatButton : MonoBehaviour
 
     void Update()
     {
-        // From 30 taps on, every frame clears the review flag, saves NumToGo as cleared and resets
-        // DonatedBuy.
-        if (NumTouch >= 30)
+        // At 30 taps, once, clears the review flag, saves NumToGo as cleared and resets DonatedBuy.
+        if (NumTouch == 30)
         {
+            NumTouch++;
             PlayerPrefs.DeleteKey("ReviewGo");
             Debug.Log("CheatMod On!!!!!!!");
             Core.instance.SDM.SaveChapterClear(NumToGo);
