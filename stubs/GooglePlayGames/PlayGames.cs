@@ -64,6 +64,5 @@ namespace GooglePlayGames.OurUtils
 {
     public static class Logger
     {
-        public static bool DebugLogEnabled { get; set; }
     }
 }

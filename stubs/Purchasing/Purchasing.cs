@@ -40,7 +40,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public bool availableToPurchase => true;
         public string receipt { get; internal set; }
-        public bool hasReceipt => receipt != null;
         internal Product(ProductDefinition d) { definition = d; }
     }
 
@@ -48,7 +47,6 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<Product> list = new List<Product>();
         public Product WithID(string id) => list.FirstOrDefault(p => p.definition.id == id);
-        public Product[] all => list.ToArray();
     }
 
     public interface IStoreController

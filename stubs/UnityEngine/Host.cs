@@ -125,7 +125,6 @@ namespace UnityEngine
         public static void MouseMove(Vector2 pos) { Input.SetTouch(TouchPhase.Moved, pos); Input.mousePos = pos; }
         public static void MouseUp(Vector2 pos) { Input.mousePos = pos; Input.held[0] = false; Input.up[0] = true; Input.SetTouch(TouchPhase.Ended, pos); }
         public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
-        public static void SetAxis(string axis, float value) { Input.axes[axis] = value; }
 
         /// <summary>Presses at a screen point for one frame and lets go on the next.</summary>
         public static void Tap(Vector2 screenPos)
@@ -369,12 +368,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
     {
         internal float waitTime;
@@ -401,7 +394,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float fixedDeltaTime { get => deltaTime; set { } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         static float levelLoadTime;
@@ -442,14 +434,10 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => down[b];
         public static bool GetMouseButtonUp(int b) => up[b];
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-        public static bool GetKey(KeyCode k) => keysDown.Contains(k);
-        public static bool anyKeyDown => keysDown.Count > 0 || down[0];
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
         public static float GetAxisRaw(string name) => GetAxis(name);
         public static int touchCount => touch == null ? 0 : 1;
         public static Touch GetTouch(int index) => touch ?? throw new ArgumentException("Index out of bounds.");
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; }
 
         internal static void SetTouch(TouchPhase phase, Vector2 pos)
         {

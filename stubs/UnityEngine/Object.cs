@@ -30,7 +30,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && IsNull(this);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public int GetInstanceID() => GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
@@ -47,7 +46,6 @@ namespace UnityEngine
             obj.pendingDestroy = true;
             Host.pendingDestroys.Add(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -61,8 +59,6 @@ namespace UnityEngine
     }
 
     public enum Space { World, Self }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -88,7 +84,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public SceneManagement.Scene sceneRef => new SceneManagement.Scene(transform.root.gameObject.scene);
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         internal bool InWorld => !transform.root.gameObject.isAsset;
@@ -153,11 +148,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string method, object value = null, SendMessageOptions opt = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var mb in GetComponents<MonoBehaviour>()) Host.Send(mb, method, value == null ? null : new[] { value });
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains('/'))
@@ -168,9 +158,6 @@ namespace UnityEngine
             }
             return Host.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Host.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -186,12 +173,9 @@ namespace UnityEngine
         public bool CompareTag(string t) => owner.tag == t;
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type t) => owner.GetComponent(t);
-        public bool TryGetComponent<T>(out T c) => owner.TryGetComponent(out c);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public void SendMessage(string method, object value = null, SendMessageOptions opt = SendMessageOptions.RequireReceiver) => owner.SendMessage(method, value, opt);
     }
 
     public class Behaviour : Component
@@ -228,7 +212,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float rate) => Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = rate });
         public void CancelInvoke() => Host.invokes.RemoveAll(i => i.owner == (object)this);
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.owner == (object)this && i.method == methodName);
     }
 
     public class Transform : Component, IEnumerable
@@ -252,7 +235,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -276,7 +258,6 @@ namespace UnityEngine
             Vector3 s = lossyScale, q = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : q.x / s.x, s.y == 0 ? 0 : q.y / s.y, s.z == 0 ? 0 : q.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public void Translate(Vector3 v, Space space = Space.Self) { position += space == Space.Self ? rotation * v : v; }
         public void Translate(float x, float y, float z, Space space = Space.Self) => Translate(new Vector3(x, y, z), space);
@@ -297,7 +278,6 @@ namespace UnityEngine
             float yaw = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, pitch = -Mathf.Asin(Mathf.Clamp(f.y, -1, 1)) * Mathf.Rad2Deg;
             rotation = Quaternion.Euler(pitch, yaw, 0);
         }
-        public void LookAt(Transform target) => LookAt(target.position);
 
         public Transform parent { get => parentTr; set => SetParent(value, true); }
         public Transform root => parentTr == null ? this : parentTr.root;
@@ -335,15 +315,12 @@ namespace UnityEngine
         }
 
         IList<Transform> Siblings => parentTr != null ? parentTr.children : (IList<Transform>)Array.Empty<Transform>();
-        public int GetSiblingIndex() => parentTr == null ? 0 : parentTr.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parentTr == null) return;
             parentTr.children.Remove(this);
             parentTr.children.Insert(Mathf.Clamp(index, 0, parentTr.children.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
     }
 
@@ -358,7 +335,6 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 
     public static class RectTransformUtility
@@ -484,10 +460,6 @@ namespace UnityEngine
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tip) { } }
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    public sealed class DisallowMultipleComponent : Attribute { }
-    public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -14,13 +14,9 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float depth;
         public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderByDescending(c => c.depth).FirstOrDefault();
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
         public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // Half the view's height and width at a distance along the view.
         Vector2 HalfView(float distance)
@@ -42,10 +38,6 @@ namespace UnityEngine
             Vector2 half = HalfView(local.z);
             return new Vector3((local.x / half.x + 1f) * 0.5f * Screen.width, (local.y / half.y + 1f) * 0.5f * Screen.height, local.z);
         }
-
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
 
         public Ray ScreenPointToRay(Vector3 p)
         {
@@ -108,10 +100,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture = new Texture2D(1, 1);
-        public Rect rect => new Rect(0, 0, texture.width, texture.height);
         public Vector2 pivot => new Vector2(texture.width / 2f, texture.height / 2f);
-        public float pixelsPerUnit => 100f;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(texture.width / 100f, texture.height / 100f, 0));
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) => new Sprite { texture = t };
     }
 
@@ -120,7 +109,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Texture mainTexture;
         public Material(Material source) { if (source != null) { color = source.color; mainTexture = source.mainTexture; name = source.name; } }
-        public Material() { }
         public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; }
     }
 
@@ -129,11 +117,6 @@ namespace UnityEngine
         public bool enabled = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public Material material = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => new[] { material }; set => material = value.FirstOrDefault(); }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
     public enum SpriteDrawMode { Simple, Sliced, Tiled }
@@ -142,7 +125,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public SpriteDrawMode drawMode;
         public Vector2 size = Vector2.one;
     }
@@ -153,41 +135,29 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[0];
         public bool useWorldSpace = true, loop;
-        public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
         public Color startColor = Color.white, endColor = Color.white;
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public void SetPosition(int index, Vector3 p) => points[index] = p;
-        public Vector3 GetPosition(int index) => points[index];
         public void SetPositions(Vector3[] ps) { points = (Vector3[])ps.Clone(); }
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public class Font : Object { }
 
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
         public int fontSize;
-        public TextAnchor anchor;
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     // Records what the scripts ask of it; there are no clips to play.
     public class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string lastPlayed;
         public void Play(string state, int layer = -1, float normalizedTime = 0f) { lastPlayed = state; }
         public void Play(int stateHash, int layer = -1, float normalizedTime = 0f) { lastPlayed = stateHash.ToString(); }
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
         public void SetBool(string name, bool v) => parameters[name] = v;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int v) => parameters[name] = v;
         public void SetFloat(string name, float v) => parameters[name] = v;
     }
@@ -195,8 +165,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length = 1f;
-        public int samples => (int)(length * frequency);
-        public int frequency => 44100;
     }
 
     // Keeps its playing, paused and muted state; the clip's time runs with the frames.
@@ -216,17 +184,9 @@ namespace UnityEngine
             set => startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value;
         }
         public void Play() { startedAt = Time.time; pausedAt = -1f; }
-        public void Play(ulong delay) => Play();
         public void Stop() { startedAt = -1f; pausedAt = -1f; }
         public void Pause() { if (startedAt >= 0 && pausedAt < 0) pausedAt = Time.time; }
-        public void UnPause() { if (pausedAt >= 0) { startedAt += Time.time - pausedAt; pausedAt = -1f; } }
         public void PlayOneShot(AudioClip c, float volumeScale = 1f) { if (c != null) oneShots.Add(c); }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }
 

@@ -26,8 +26,6 @@ namespace UnityEngine.SceneManagement
         readonly SceneData data;
         internal Scene(SceneData d) { data = d; }
         public string name => data?.name;
-        public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects() => data == null ? new GameObject[0] : data.roots.Where(g => !g.destroyed).ToArray();
     }
 
@@ -47,14 +45,11 @@ namespace UnityEngine.SceneManagement
         internal static void MoveRoot(GameObject g, SceneData to) { if (g.transform.parent != null || g.isAsset) return; RemoveRoot(g); AddRoot(g, to); }
         internal static IEnumerable<GameObject> AllRoots() => loaded.Concat(new[] { dontDestroy }).SelectMany(s => s.roots.ToList());
 
-        public static int sceneCount => loaded.Count;
         public static Scene GetActiveScene() => new Scene(active);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
-        public static bool SetActiveScene(Scene s) { active = loaded.FirstOrDefault(d => d.name == s.name) ?? active; return true; }
 
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single) =>
             pending.Add(new AsyncOperation { sceneName = name, mode = mode, progress = 0.9f });
-        public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(builders.Keys.ElementAt(index), mode);
 
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
         {
@@ -137,14 +132,11 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string identifier => "com.example.escapegame";
-        public static string version => "1.0";
         public static int targetFrameRate { get; set; }
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static readonly List<string> openedURLs = new List<string>();
         public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("[open url] " + url); }
         public static void Quit() { Debug.Log("[quit]"); Host.Quit(); }
@@ -154,12 +146,7 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi => 160f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class PlayerPrefs
     {
@@ -183,10 +170,8 @@ namespace UnityEngine
 
         static void Set(string key, JToken v) { Prefs[key] = v; Save(); }
         public static void SetInt(string key, int v) => Set(key, v);
-        public static void SetFloat(string key, float v) => Set(key, v);
         public static void SetString(string key, string v) => Set(key, v);
         public static int GetInt(string key, int d = 0) => Prefs.TryGetValue(key, out var v) && v.Type == JTokenType.Integer ? (int)v : d;
-        public static float GetFloat(string key, float d = 0f) => Prefs.TryGetValue(key, out var v) && (v.Type == JTokenType.Float || v.Type == JTokenType.Integer) ? (float)v : d;
         public static string GetString(string key, string d = "") => Prefs.TryGetValue(key, out var v) && v.Type == JTokenType.String ? (string)v : d;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
@@ -199,7 +184,6 @@ namespace UnityEngine
         readonly string content;
         public TextAsset(string text) { content = text; }
         public string text => content;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(content);
     }
 
     public static class Resources
@@ -251,10 +235,7 @@ namespace UnityEngine
         }
         public static T[] LoadAll<T>(string path) where T : Object =>
             Files(Path.Combine(root, path), "*", typeof(T)).Select(f => Make(f.file, f.type)).OfType<T>().ToArray();
-        public static void UnloadUnusedAssets() { }
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -270,7 +251,6 @@ namespace UnityEngine
         }
         public static void Log(object m) => Write("", m);
         public static void Log(object m, Object context) => Write("", m);
-        public static void LogFormat(string f, params object[] a) => Write("", string.Format(f, a));
         public static void LogWarning(object m) => Write("Warning: ", m);
         public static void LogWarning(object m, Object context) => Write("Warning: ", m);
         public static void LogError(object m) => Write("Error: ", m);
@@ -278,7 +258,6 @@ namespace UnityEngine
         public static void LogException(Exception e) => Write("Exception: ", e);
         public static void DrawRay(Vector3 start, Vector3 dir, Color? color = null, float duration = 0) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color? color = null, float duration = 0) { }
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
     }
 
     // Public fields and [SerializeField] fields, no properties, as Unity's own serializer does.
@@ -313,7 +292,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint = false) =>
             obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static void FromJsonOverwrite(string json, object target) => JsonConvert.PopulateObject(json, target, settings);
     }
 
     public class WWW

@@ -45,9 +45,7 @@ namespace UnityEngine.Events
     {
         List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
         public void RemoveAllListeners() => listeners.Clear();
-        public int listenerCount => listeners.Count;
         public void Invoke() { InvokePersistent(); foreach (var l in listeners.ToList()) l(); }
         internal override UnityEventBase CloneFor(IDictionary<object, object> map) { var e = (UnityEvent)CopyPersistent(map); e.listeners = Rebind(listeners, map); return e; }
     }
@@ -56,7 +54,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg) { InvokePersistent(); foreach (var l in listeners.ToList()) l(arg); }
         internal override UnityEventBase CloneFor(IDictionary<object, object> map) { var e = (UnityEvent<T0>)CopyPersistent(map); e.listeners = Rebind(listeners, map); return e; }
@@ -65,22 +62,10 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public bool overrideSorting;
-        public float planeDistance = 100f;
-    }
-
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -89,103 +74,58 @@ namespace UnityEngine.UI
     public abstract class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
         public RectTransform rectTransform => gameObject.EnsureRect();
-        public Canvas canvas => GetComponentInParent<Canvas>();
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public Sprite sprite, overrideSprite;
-        public Type type;
-        public FillMethod fillMethod;
-        public int fillOrigin;
-        public bool preserveAspect, fillClockwise = true;
+        public Sprite sprite;
         float fill = 1f;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
         public void SetNativeSize() { }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public Font font;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public float lineSpacing = 1f;
     }
 
-    public class Selectable : Behaviour
+    public class Button : Behaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-    }
-
-    public class Button : Selectable
-    {
         public class ButtonClickedEvent : Events.UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public abstract class BaseMeshEffect : Behaviour { }
-
-    public class Shadow : BaseMeshEffect
+    public class Shadow : Behaviour
     {
         public Color effectColor = new Color(0, 0, 0, 0.5f);
-        public Vector2 effectDistance = new Vector2(1, -1);
-        public bool useGraphicAlpha = true;
     }
-
-    public class Outline : Shadow { }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public enum PointerInputButton { Left, Right, Middle }
-
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
-        public void Use() { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int pointerId { get; set; }
         public Camera pressEventCamera { get; set; }
-        public Camera enterEventCamera { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public bool dragging { get; set; }
-        public PointerInputButton button { get; set; }
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public struct RaycastResult
     {
@@ -202,14 +142,9 @@ namespace UnityEngine.EventSystems
         {
             if (pointerOverUI) results.Add(new RaycastResult { gameObject = pointerTarget });
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject g) => currentSelectedGameObject = g;
         public bool IsPointerOverGameObject() => pointerOverUI;
         public bool IsPointerOverGameObject(int pointerId) => pointerOverUI;
         void OnEnable() { if (current == null) current = this; }
         void OnDisable() { if (current == this) current = null; }
     }
-
-    public class StandaloneInputModule : Behaviour { }
-    public class GraphicRaycaster : Behaviour { }
 }
