@@ -83,7 +83,7 @@ public static partial class Scenes
 
     static void Boot()
     {
-        MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
+        MainCamera();
 
         var begin = Obj("BeginUI", null, true, typeof(RectTransform));
         var company = Add<RawImage>("CompanyLogo", begin.transform);
@@ -360,31 +360,30 @@ public static partial class Scenes
 
     // ---- loading scenes ----
 
-    static void FirstLoading()
+    static void MainCamera() => MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
+
+    static void Gauge<T>() where T : FirstLoadingUI
     {
-        MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
-        var ui = Add<FirstLoadingUI>("FirstLoadingUI");
+        MainCamera();
+        var ui = Add<T>(typeof(T).Name);
         ui.LoadingGage = Picture("LoadingGage", ui.transform);
     }
+
+    static void FirstLoading() => Gauge<FirstLoadingUI>();
 
     static void BeforeLoad()
     {
-        MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
+        MainCamera();
         Add<BeforeLoadManager>("BeforeLoadManager").nameloadScene = SceneName.Loading.ToString();
     }
 
-    static void Loading()
-    {
-        MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
-        var ui = Add<LoadingUI>("LoadingUI");
-        ui.LoadingGage = Picture("LoadingGage", ui.transform);
-    }
+    static void Loading() => Gauge<LoadingUI>();
 
     // ---- title and chapter select ----
 
     static void Title()
     {
-        MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
+        MainCamera();
         var logo = Add<SpriteRenderer>("Logo");
         logo.gameObject.AddComponent<LogoSwitcher>().Logo_E = Blank("Logo_E");
 
@@ -445,7 +444,7 @@ public static partial class Scenes
 
     static void Lobby()
     {
-        MakeCamera("Main Camera", null, true, new Vector3(0, 0, -10));
+        MainCamera();
         var canvas = Obj("LobbyUI", null, true, typeof(RectTransform));
         canvas.AddComponent<Canvas>();
         var ui = canvas.AddComponent<LobbyUI>();

@@ -104,15 +104,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            var all = All().ToList();
-            var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
-                {
-                    Collider a = all[i], b = all[j];
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
-                }
+            var now = Contacts.Touching(All().ToList(), c => c.attachedRigidbody != null, (a, b) => a.bounds.Intersects(b.bounds));
             Contacts.Dispatch(contacts, now, (a, b) => a.isTrigger || b.isTrigger, "OnTrigger", "OnCollision", c => c, (self, other) => new Collision { collider = other, contacts = new[] { new ContactPoint { point = Overlap(self.bounds, other.bounds) } } });
         }
     }
@@ -120,6 +112,16 @@ namespace UnityEngine
     // Enter, Stay and Exit messages for the pairs that touch now against those that touched before.
     static class Contacts
     {
+        // The pairs whose shapes overlap, of which one side at least has a body, as Unity requires.
+        public static HashSet<(C, C)> Touching<C>(List<C> all, Func<C, bool> hasBody, Func<C, C, bool> overlap)
+        {
+            var now = new HashSet<(C, C)>();
+            for (int i = 0; i < all.Count; i++)
+                for (int j = i + 1; j < all.Count; j++)
+                    if ((hasBody(all[i]) || hasBody(all[j])) && overlap(all[i], all[j])) now.Add((all[i], all[j]));
+            return now;
+        }
+
         public static void Dispatch<C>(HashSet<(C, C)> before, HashSet<(C, C)> now, Func<C, C, bool> trigger, string triggerName, string collisionName,
             Func<C, object> triggerArg, Func<C, C, object> collisionArg, string suffix = "") where C : Component
         {
@@ -272,15 +274,7 @@ namespace UnityEngine
             float dt = Time.deltaTime;
             foreach (var rb in Host.AllGameObjects().SelectMany(g => g.GetComponents<Rigidbody2D>()).Where(r => r.gameObject.activeInHierarchy && r.gameObject.InWorld && r.simulated).ToList())
                 if (rb.bodyType != RigidbodyType2D.Static && rb.velocity.sqrMagnitude > 0) rb.transform.position += (Vector3)(rb.velocity * dt);
-            var all = All().ToList();
-            var now = new HashSet<(Collider2D, Collider2D)>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
-                {
-                    Collider2D a = all[i], b = all[j];
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (Collider2D.Overlap(a, b)) now.Add((a, b));
-                }
+            var now = Contacts.Touching(All().ToList(), c => c.attachedRigidbody != null, Collider2D.Overlap);
             Contacts.Dispatch(contacts, now, (a, b) => a.isTrigger || b.isTrigger, "OnTrigger", "OnCollision", c => c, (self, other) => new Collision2D { collider = other }, "2D");
         }
     }
