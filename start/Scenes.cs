@@ -264,9 +264,7 @@ public static partial class Scenes
         // The pause popup: its component sits on the popup itself.
         var p = pause.transform;
         var pausePanel = Obj("Pause", p, false);
-        var purchaser = Add<InAppPurchaser>("Purchaser", pausePanel.transform);
-        var btnRemoveAD = Button("BtnRemoveAD", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId1).gameObject;
-        var btnDonate = Button("BtnDonate", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId2).gameObject;
+        var purchaser = Purchaser(pausePanel.transform);
         Button("BtnHint", pausePanel.transform, pause, "UpdateState", (int)PausePage.Pause.Hint);
         Button("BtnLastDialogue", pausePanel.transform, pause, "UpdateState", (int)PausePage.Pause.LastDialogue);
         Button("BtnTitle", pausePanel.transform, pause, "UpdateState", (int)PausePage.Pause.Title);
@@ -288,8 +286,8 @@ public static partial class Scenes
             objLastDialogue = lastDialogue,
             objTitle = toTitle,
             objLobby = toLobby,
-            btnInAppPurchaser = btnRemoveAD,
-            btnInAppPurchaser2 = btnDonate,
+            btnInAppPurchaser = purchaser.transform.GetChild(0).gameObject,
+            btnInAppPurchaser2 = purchaser.transform.GetChild(1).gameObject,
             hintList = HintListPage(hintPanel.transform),
         });
 
@@ -307,6 +305,15 @@ public static partial class Scenes
             BuyInfo = buyInfo,
         });
         return root;
+    }
+
+    /// <summary>The store buttons: remove the ads (its first child, which a purchase hides) and donate.</summary>
+    static InAppPurchaser Purchaser(Transform parent)
+    {
+        var purchaser = Add<InAppPurchaser>("Purchaser", parent);
+        Button("BtnRemoveAD", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId1);
+        Button("BtnDonate", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId2);
+        return purchaser;
     }
 
     static HintListPage HintListPage(Transform parent)
@@ -421,9 +428,7 @@ public static partial class Scenes
             ButtonStorage = Button("ButtonStorage", permissions.transform, permissions, "RequestPermissionStorage").gameObject,
             ButtonPermssion = Obj("ButtonPermssion", permissions.transform),
         });
-        var purchaser = Add<InAppPurchaser>("Purchaser", s);
-        Button("BtnRemoveAD", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId1);
-        Button("BtnDonate", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId2);
+        var purchaser = Purchaser(s);
         Set(setting, new
         {
             title = Label("Title", s),

@@ -302,7 +302,7 @@ public class ChapterActionTests : GameTest
         Host.Frames(60);
         Assert.True(mei.IsPlayingMultiaction);
         Assert.False(Core.instance.input.inputEnable);
-        mei.TouchInput = true;
+        Host.Tap(new Vector2(5, 5));
         Assert.True(Host.RunUntil(() => !mei.IsPlayingMultiaction, 30));
         Assert.True(Core.instance.input.inputEnable);
 
