@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Text;
 using GooglePlayGames;
 using UnityEngine;
@@ -22,7 +23,23 @@ public class GooglePlayGamesManager : MonoBehaviour
     public void Init()
     {
         PlayGamesPlatform.Activate();
-        Social.localUser.Authenticate(success => Debug.Log("GPGS Login : " + success));
+        Social.localUser.Authenticate(success =>
+        {
+            Debug.Log("GPGS Login : " + success);
+            if (success)
+                StartCoroutine(LoginUser());
+        });
+    }
+
+    /// <summary>
+    /// The sign-in may answer before or after Core builds the user, so the user is waited for;
+    /// then it is Login and its cloud progress is read back.
+    /// </summary>
+    IEnumerator LoginUser()
+    {
+        yield return new WaitUntil(() => Core.instance.user != null);
+        Core.instance.user.UserState = User.localUser.Login;
+        Core.instance.user.UpdateLoginData();
     }
 
     public void SaveToCloud(string description, GoogleSaveData data)

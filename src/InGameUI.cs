@@ -51,9 +51,13 @@ public class InGameUI : MonoBehaviour
         BackFromMinigame.SetActive(value);
     }
 
+    /// <summary>
+    /// An answered page is not shown again.
+    /// </summary>
     public void OpenFunPage()
     {
-        FunPage.gameObject.SetActive(true);
+        if (!FunPage.IsAsked)
+            FunPage.gameObject.SetActive(true);
     }
 
     public void OnClickBuyInfo()

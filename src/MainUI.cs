@@ -27,4 +27,9 @@ public class MainUI : MonoBehaviour
     {
         LoadSceneManager.instance.LoadScene(SceneName.Lobby);
     }
+
+    public void OnClickBtnQuit()
+    {
+        Application.Quit();
+    }
 }

@@ -284,21 +284,19 @@ public class SoundManager : MonoBehaviour
         {
             yield return new WaitForSeconds(0.7f);
 
-            // Suffixes here have no underscore, unlike PlayRepeatStep, so these look up different
-            // clip names in the sound resource cache.
             string target = "CH3_WalkingBackStreet";
 
             int random = UnityEngine.Random.Range(0, 4);
             switch (random)
             {
                 case 0:
-                    target += "0";
+                    target += "_0";
                     break;
                 case 1:
-                    target += "1";
+                    target += "_1";
                     break;
                 case 2:
-                    target += "2";
+                    target += "_2";
                     break;
                 default:
                     break;

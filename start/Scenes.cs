@@ -311,8 +311,10 @@ public static partial class Scenes
     static InAppPurchaser Purchaser(Transform parent)
     {
         var purchaser = Add<InAppPurchaser>("Purchaser", parent);
-        Button("BtnRemoveAD", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId1);
+        // The remove-ads button only matters while ads are shown.
+        Button("BtnRemoveAD", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId1).gameObject.AddComponent<HideWhenAdRemoved>();
         Button("BtnDonate", purchaser.transform, purchaser, "BuyProductID", InAppPurchaser.productId2);
+        Button("BtnRestore", purchaser.transform, purchaser, "RestorePurchase");
         return purchaser;
     }
 
@@ -402,7 +404,7 @@ public static partial class Scenes
         Button("BtnStart", t, ui, "OnClickBtnStart");
         Button("BtnSetting", t, setting, "OnClickBtnSetting");
         var endPanel = Obj("EndPanel", t, false);
-        Button("BtnQuit", endPanel.transform, endPanel, "SetActive", false);
+        Button("BtnQuit", endPanel.transform, ui, "OnClickBtnQuit");
 
         var s = setting.transform;
         GameObject Page(string name) => Obj(name, s, false);

@@ -60,7 +60,7 @@ public class AdsAndStoreTests : GameTest
     }
 
     [Fact]
-    public void UnpaidOrUnvalidatedPurchasesLeaveTheFlagsOff()
+    public void UnpaidOrUnvalidatedPurchasesAndARestoreLeaveTheFlagsOff()
     {
         ToMain();
         Tap("BtnSetting");
@@ -74,28 +74,34 @@ public class AdsAndStoreTests : GameTest
         Assert.False(Core.instance.user.DonatedBuy);
         Assert.False(Core.instance.SDM.GetRemoveADFromPlayerPrefs() || Core.instance.SDM.GetDonatedBuyDataFromPlayerPrefs());
         Assert.True(Program.Find("Purchaser").transform.GetChild(0).gameObject.activeSelf);
+
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        try { Tap("BtnRestore"); }
+        finally { Application.platform = RuntimePlatform.Android; }
+        Assert.Contains(Debug.lines, l => l.StartsWith("RestorePurchases continuing: True"));
+        Assert.False(Core.instance.user.CurrentRemoveAD);
     }
 
     [Fact]
-    public void ChapterProgressSavedToTheCloudComesBackOnAnotherDevice()
+    public void AtSignInTheCloudProgressComesBackAndARefusedSignInKeepsItLocal()
     {
         ToMain();
         Core.instance.user.CurrentChapterClear = 3;
         PlayerPrefs.DeleteAll();
-        Core.instance.user = new User(Core.instance.SDM);
-        Assert.Equal(-1, Core.instance.user.CurrentChapterClear);
+        ToLobby();
+        Assert.Equal(User.localUser.Login, Core.instance.user.UserState);
+        for (int n = 0; n < 10; n++)
+            Assert.Equal(n > 4, Color.gray.Equals(Program.Find("Templet " + n).GetComponent<UnityEngine.UI.Image>().color));
 
-        Core.instance.user.UpdateLoginData();
-        Assert.Equal(3, Core.instance.user.CurrentChapterClear);
-        Assert.Equal(3, Core.instance.SDM.GetChapterClearFromPlayerPrefs());
-
-        Core.instance.GPGSM.Logout();
-        Assert.Equal(User.localUser.Guest, Core.instance.SDM.GetLocalUser());
-        Core.instance.user.CurrentChapterClear = 5;
         PlayerPrefs.DeleteAll();
-        Core.instance.user = new User(Core.instance.SDM);
-        Core.instance.user.UpdateLoginData();
-        Assert.Equal(-1, Core.instance.user.CurrentChapterClear);
+        GooglePlayGames.PlayGamesPlatform.signInSucceeds = false;
+        try
+        {
+            ToMain();
+            Assert.Equal(-1, Core.instance.user.CurrentChapterClear);
+            Assert.Equal(User.localUser.FirstAccess, Core.instance.user.UserState);
+        }
+        finally { GooglePlayGames.PlayGamesPlatform.signInSucceeds = true; }
     }
 
     [Fact]

@@ -79,7 +79,7 @@ public class BootFlowTests : GameTest
     }
 
     [Fact]
-    public void EscapeTogglesTheEndPanelClosesTheSettingPageAndLeavesTheLobby()
+    public void EscapeTogglesTheEndPanelClosesTheSettingPageLeavesTheLobbyAndTheEndPanelQuits()
     {
         ToMain();
         Escape();
@@ -97,5 +97,9 @@ public class BootFlowTests : GameTest
         Escape();
         Assert.True(Program.InScene(SceneName.Main));
         Assert.False(GoogleMobileAds.Api.BannerView.Shown);
+        Assert.False(Host.quitRequested);
+        Escape();
+        Tap("BtnQuit");
+        Assert.True(Host.quitRequested);
     }
 }

@@ -186,9 +186,12 @@ public class ChapterActionTests : GameTest
         engine.GoBack();
         Tap("Safe");
         Host.Frames(2);
-        Assert.True(engine.currentMinigameScene.gameObject.activeSelf);
-        engine.currentMinigameScene.IsDone = true;
-        Tap("BackFromMinigame");
+        var safe = engine.currentMinigameScene;
+        Assert.True(safe.gameObject.activeSelf);
+        foreach (var b in new[] { "UpBtn_0", "UpBtn_0", "UpBtn_1" })
+            Press(b, safe.sceneCam);
+        Assert.True(Host.RunUntil(() => !safe.gameObject.activeSelf, 300));
+        Assert.Equal(new[] { "Item_Letter" }, Saved.itemData);
         Tap("Safe");
         Assert.Equal("The safe is empty.", Info);
     }
@@ -447,16 +450,19 @@ public class ChapterUITests : GameTest
     }
 
     [Fact]
-    public void TheEndOfTheChapterSavesTheClearAsksAndReachesTheLobby()
+    public void TheEndOfTheChapterSavesTheClearAsksOnceAndReachesTheLobby()
     {
-        var engine = PlayChapter0();
-        Tap("Desk");
-        Tap("Key");
-        Tap("PopupButton");
-        engine.GoBack();
-        Tap("Item_Key");
-        Tap("Door");
-        Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Lobby), 600));
+        void OpenTheDoor(ChapterEngine engine)
+        {
+            Tap("Desk");
+            Tap("Key");
+            Tap("PopupButton");
+            engine.GoBack();
+            Tap("Item_Key");
+            Tap("Door");
+            Assert.True(Host.RunUntil(() => Program.InScene(SceneName.Lobby), 600));
+        }
+        OpenTheDoor(PlayChapter0());
         Assert.Equal(0, Core.instance.user.CurrentChapterClear);
         Assert.Contains(UnityEngine.Analytics.Analytics.events, e => e.name == "chapter_Clear" && (int)e.data["Chapter"] == 0);
         var page = InGameUI.instance.FunPage;
@@ -469,6 +475,13 @@ public class ChapterUITests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("ReviewGo"));
         Assert.StartsWith("https://play.google.com/store/apps/details", Application.openedURLs.Last());
         Assert.NotNull(Program.Find("Complete"));
+
+        Tap("Button 0");
+        Assert.True(Host.RunUntil(() => Program.Find("NarrationButton") != null, 600));
+        Tap("NarrationButton");
+        Assert.True(Host.RunUntil(() => !MEI.IsPlayingMultiaction, 300));
+        OpenTheDoor(ChapterEngine.instance);
+        Assert.False(page.gameObject.activeSelf);
     }
 
     [Fact]

@@ -112,7 +112,7 @@ public class SettingsTests : GameTest
 public class UserDataTests : GameTest
 {
     [Fact]
-    public void ChapterClearOnlyRisesWithinRangeAndIsKeptLocallyAndInTheCloud()
+    public void ChapterClearOnlyRisesWithinRangeAndIsKeptLocally()
     {
         ToMain();
         var user = Core.instance.user;
@@ -120,7 +120,6 @@ public class UserDataTests : GameTest
         Assert.True(sdm.CheckingFirstAccess());
         sdm.SetAccessInfoFromPlayerPrefs();
         Assert.False(sdm.CheckingFirstAccess());
-        Assert.Equal(User.localUser.FirstAccess, sdm.GetLocalUser());
 
         user.CurrentChapterClear = 3;
         user.CurrentChapterClear = 1;
@@ -128,15 +127,12 @@ public class UserDataTests : GameTest
         user.CurrentChapterClear = -2;
         Assert.Equal(3, user.CurrentChapterClear);
         Assert.Equal(3, sdm.GetChapterClearFromPlayerPrefs());
-        Assert.Contains("\"ChapterClear\":3", File.ReadAllText(Path.Combine(Application.persistentDataPath, "SavedGames", "GoogleSaveData.bin")));
 
         user.CurrentRemoveAD = true;
         user.DonatedBuy = true;
-        user.UserState = User.localUser.Login;
         var again = new User(sdm);
         Assert.True(again.CurrentRemoveAD && again.DonatedBuy);
         Assert.Equal(3, again.CurrentChapterClear);
-        Assert.Equal(User.localUser.Login, sdm.GetLocalUser());
 
         user.InitializeUserData();
         Assert.Equal(-1, user.CurrentChapterClear);

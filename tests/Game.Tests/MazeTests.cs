@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -157,9 +158,10 @@ public class MazeTests : GameTest
     }
 
     [Fact]
-    public void AWallStopsDanAndLettingGoStopsHim()
+    public void AWallStopsDanAndLettingGoStopsHimAndEveryStepIsHeard()
     {
         ToMain();
+        Core.instance.RM.LoadSoundResource("Chapter_3");
         var game = OpenMinigame<CityMap>(CityMapScene);
         Host.Frame();
         var stick = game.DC.JC;
@@ -168,6 +170,7 @@ public class MazeTests : GameTest
         ((IPointerDownHandler)stick).OnPointerDown(Pointer(Vector2.right));
         Host.Frames(180);
         Assert.InRange(dan.position.x, 1f, 1.75f);
+        Assert.Equal(4, SoundManager.instance.efx.Sum(s => s.oneShots.Count(c => c.name.StartsWith("CH3_WalkingBackStreet"))));
         ((IPointerUpHandler)stick).OnPointerUp(Pointer(Vector2.right));
         Assert.False(SoundManager.instance.IsNowOnJog);
         Host.Frames(30);
