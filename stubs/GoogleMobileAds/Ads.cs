@@ -10,9 +10,7 @@ namespace GoogleMobileAds.Api
 {
     public class AdSize
     {
-        public int Width { get; }
-        public int Height { get; }
-        public AdSize(int width, int height) { Width = width; Height = height; }
+        public AdSize(int width, int height) { }
         public static readonly AdSize Banner = new AdSize(320, 50);
     }
 
@@ -35,7 +33,6 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) { loaded = true; }
         public void Show() { if (loaded) Shown = true; }
         public void Hide() { Shown = false; }
-        public void Destroy() { Shown = false; }
     }
 
     public class InterstitialAd

@@ -12,7 +12,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
@@ -31,8 +31,7 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
     }
 
     public class Product
@@ -53,7 +52,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -81,7 +79,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs = null)
         {
-            products.Add(new ProductDefinition(id, storeIDs?.For(GooglePlay.Name) ?? id, type));
+            products.Add(new ProductDefinition(id, storeIDs?.For(GooglePlay.Name) ?? id));
             return this;
         }
     }
@@ -113,7 +111,6 @@ namespace UnityEngine.Purchasing
             product.receipt = receipt;
             listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
-        public void ConfirmPendingPurchase(Product product) { }
         public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
         public void RestoreTransactions(Action<bool> callback) => callback(true);
     }
@@ -137,15 +134,11 @@ namespace UnityEngine.Purchasing.Security
     public interface IPurchaseReceipt
     {
         string productID { get; }
-        string transactionID { get; }
-        DateTime purchaseDate { get; }
     }
 
     public class GooglePlayReceipt : IPurchaseReceipt
     {
         public string productID { get; set; }
-        public string transactionID { get; set; }
-        public DateTime purchaseDate { get; set; }
     }
 
     // With no key there is nothing to check a receipt against, so every receipt is refused.

@@ -9,8 +9,6 @@ using UnityEngine;
 public enum AndroidPermission
 {
     WRITE_EXTERNAL_STORAGE,
-    READ_EXTERNAL_STORAGE,
-    READ_PHONE_STATE,
 }
 
 public static class UniAndroidPermission

@@ -26,7 +26,7 @@ namespace UnityEngine
         internal enum Phase { Start, Fixed, Update, Late, EndOfFrame }
         internal static Phase phase;
 
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
         /// <summary>Forgets every object, scene, coroutine and input state, for a fresh run.</summary>
         public static void Reset()
@@ -80,7 +80,7 @@ namespace UnityEngine
             ResumeRoutines();
             foreach (var inv in invokes.Where(i => Time.time >= i.at).ToList())
             {
-                if (inv.repeat >= 0) inv.at += Mathf.Max(inv.repeat, frameLength); else invokes.Remove(inv);
+                invokes.Remove(inv);
                 if (inv.owner && inv.owner.gameObject.activeInHierarchy) Send(inv.owner, inv.method, null);
             }
             foreach (var (obj, at) in timedDestroys.Where(d => Time.time >= d.at).ToList()) { timedDestroys.Remove((obj, at)); Object.Destroy(obj); }
@@ -412,21 +412,17 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
         internal static Vector2 mousePos;
         internal static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch? touch;
 
         public static Vector3 mousePosition => new Vector3(mousePos.x, mousePos.y, 0);
@@ -434,15 +430,15 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => down[b];
         public static bool GetMouseButtonUp(int b) => up[b];
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-        public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
+        // No axis is fed: every axis stands at rest.
+        public static float GetAxis(string name) => 0f;
+        public static float GetAxisRaw(string name) => 0f;
         public static int touchCount => touch == null ? 0 : 1;
         public static Touch GetTouch(int index) => touch ?? throw new ArgumentException("Index out of bounds.");
 
         internal static void SetTouch(TouchPhase phase, Vector2 pos)
         {
-            Vector2 last = touch?.position ?? pos;
-            touch = new Touch { fingerId = 0, position = pos, deltaPosition = pos - last, phase = phase, tapCount = 1 };
+            touch = new Touch { position = pos, phase = phase };
         }
 
         internal static void EndFrame()
@@ -450,12 +446,12 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) down[i] = up[i] = false;
             keysDown.Clear();
             if (touch is Touch t)
-                touch = t.phase == TouchPhase.Ended ? null : new Touch { position = t.position, phase = TouchPhase.Stationary, tapCount = 1 };
+                touch = t.phase == TouchPhase.Ended ? null : new Touch { position = t.position, phase = TouchPhase.Stationary };
         }
 
         internal static void ResetState()
         {
-            EndFrame(); touch = null; mousePos = Vector2.zero; axes.Clear();
+            EndFrame(); touch = null; mousePos = Vector2.zero;
             for (int i = 0; i < 3; i++) held[i] = false;
         }
     }

@@ -47,7 +47,6 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
         public bool isKinematic, useGravity = true;
     }
 
@@ -90,9 +89,6 @@ namespace UnityEngine
             hit = RaycastAll(ray, maxDistance, layerMask).FirstOrDefault();
             return hit.collider != null;
         }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = -1) => Raycast(ray, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = -1) =>
-            Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
 
         // The middle of the box two shapes share.
         static Vector3 Overlap(Bounds a, Bounds b)
@@ -109,7 +105,8 @@ namespace UnityEngine
         }
     }
 
-    // Enter, Stay and Exit messages for the pairs that touch now against those that touched before.
+    // Enter, Stay and Exit messages for the pairs that touch now against those that touched before;
+    // collision messages only where a collision argument is given.
     static class Contacts
     {
         // The pairs whose shapes overlap, of which one side at least has a body, as Unity requires.
@@ -129,6 +126,7 @@ namespace UnityEngine
             {
                 string stage = !before.Contains(p) ? "Enter" : now.Contains(p) ? "Stay" : "Exit";
                 bool t = trigger(p.Item1, p.Item2);
+                if (!t && collisionArg == null) continue;
                 Deliver(p.Item1, (t ? triggerName : collisionName) + stage + suffix, t ? triggerArg(p.Item2) : collisionArg(p.Item1, p.Item2));
                 Deliver(p.Item2, (t ? triggerName : collisionName) + stage + suffix, t ? triggerArg(p.Item1) : collisionArg(p.Item2, p.Item1));
             }
@@ -223,10 +221,9 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public bool simulated = true, freezeRotation;
+        public bool simulated = true;
         public RigidbodyType2D bodyType;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
     }
 
     public struct RaycastHit2D
@@ -234,22 +231,11 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
-        public Transform transform => collider?.transform;
-        public static implicit operator bool(RaycastHit2D h) => h.collider != null;
-    }
-
-    public class Collision2D
-    {
-        public Collider2D collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
     {
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
-        public static bool queriesStartInColliders = true;
         static IEnumerable<Collider2D> All() => Host.AllGameObjects().SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.Live);
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1)
@@ -259,14 +245,12 @@ namespace UnityEngine
             foreach (var c in All())
             {
                 if (!c.Raycast(origin, dir, distance, out float d)) continue;
-                if (d == 0 && !queriesStartInColliders && dir.sqrMagnitude > 0) continue;
-                hits.Add(new RaycastHit2D { collider = c, distance = d, point = origin + dir * d, fraction = distance > 0 && !float.IsInfinity(distance) ? d / distance : 0 });
+                hits.Add(new RaycastHit2D { collider = c, distance = d, point = origin + dir * d });
             }
             return hits.OrderBy(h => h.distance).ThenByDescending(h => h.collider.transform.position.z < 0 ? -h.collider.transform.position.z : 0).ToArray();
         }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1) =>
             RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
-        public static Collider2D OverlapPoint(Vector2 point) => All().FirstOrDefault(c => c.OverlapPoint(point));
         public static Collider2D[] OverlapPointAll(Vector2 point) => All().Where(c => c.OverlapPoint(point)).ToArray();
 
         internal static void Step()
@@ -275,7 +259,7 @@ namespace UnityEngine
             foreach (var rb in Host.AllGameObjects().SelectMany(g => g.GetComponents<Rigidbody2D>()).Where(r => r.gameObject.activeInHierarchy && r.gameObject.InWorld && r.simulated).ToList())
                 if (rb.bodyType != RigidbodyType2D.Static && rb.velocity.sqrMagnitude > 0) rb.transform.position += (Vector3)(rb.velocity * dt);
             var now = Contacts.Touching(All().ToList(), c => c.attachedRigidbody != null, Collider2D.Overlap);
-            Contacts.Dispatch(contacts, now, (a, b) => a.isTrigger || b.isTrigger, "OnTrigger", "OnCollision", c => c, (self, other) => new Collision2D { collider = other }, "2D");
+            Contacts.Dispatch(contacts, now, (a, b) => a.isTrigger || b.isTrigger, "OnTrigger", null, c => c, null, "2D");
         }
     }
 }

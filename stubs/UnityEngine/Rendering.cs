@@ -13,7 +13,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float depth;
-        public Color backgroundColor = Color.black;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderByDescending(c => c.depth).FirstOrDefault();
         public float aspect => Screen.width / (float)Screen.height;
@@ -97,20 +96,9 @@ namespace UnityEngine
     public class Texture : Object { public int width = 1, height = 1; }
     public class Texture2D : Texture { public Texture2D(int w, int h) { width = w; height = h; } }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture = new Texture2D(1, 1);
-        public Vector2 pivot => new Vector2(texture.width / 2f, texture.height / 2f);
-        public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) => new Sprite { texture = t };
-    }
+    public class Sprite : Object { }
 
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Texture mainTexture;
-        public Material(Material source) { if (source != null) { color = source.color; mainTexture = source.mainTexture; name = source.name; } }
-        public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; }
-    }
+    public class Material : Object { }
 
     public class Renderer : Component
     {
@@ -134,32 +122,21 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[0];
-        public bool useWorldSpace = true, loop;
-        public Color startColor = Color.white, endColor = Color.white;
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public void SetPosition(int index, Vector3 p) => points[index] = p;
-        public void SetPositions(Vector3[] ps) { points = (Vector3[])ps.Clone(); }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public int fontSize;
     }
 
-    // Records what the scripts ask of it; there are no clips to play.
+    // There are no clips to play: Play changes nothing.
     public class Animator : Behaviour
     {
-        public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public string lastPlayed;
-        public void Play(string state, int layer = -1, float normalizedTime = 0f) { lastPlayed = state; }
-        public void Play(int stateHash, int layer = -1, float normalizedTime = 0f) { lastPlayed = stateHash.ToString(); }
-        public void SetBool(string name, bool v) => parameters[name] = v;
-        public void SetInteger(string name, int v) => parameters[name] = v;
-        public void SetFloat(string name, float v) => parameters[name] = v;
+        public void Play(int stateHash, int layer = -1, float normalizedTime = 0f) { }
     }
 
     public class AudioClip : Object
@@ -172,17 +149,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute, playOnAwake = true;
-        public float volume = 1f, pitch = 1f;
+        public float pitch = 1f;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         float startedAt = -1f, pausedAt = -1f;
         public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
         public bool isPlaying => clip != null && startedAt >= 0 && pausedAt < 0 && (loop || Time.time - startedAt < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f));
-        public float time
-        {
-            get => startedAt < 0 ? 0 : (pausedAt >= 0 ? pausedAt : Time.time) - startedAt;
-            set => startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value;
-        }
         public void Play() { startedAt = Time.time; pausedAt = -1f; }
         public void Stop() { startedAt = -1f; pausedAt = -1f; }
         public void Pause() { if (startedAt >= 0 && pausedAt < 0) pausedAt = Time.time; }
@@ -199,7 +171,6 @@ namespace UnityEngine.Audio
     {
         readonly AudioMixerGroup[] groups;
         readonly string[] paths;
-        readonly Dictionary<string, float> values = new Dictionary<string, float>();
         public AudioMixer(string[] groupPaths)
         {
             paths = groupPaths.Select(p => p.Trim()).Where(p => p.Length > 0).ToArray();
@@ -207,7 +178,5 @@ namespace UnityEngine.Audio
         }
         public AudioMixerGroup[] FindMatchingGroups(string subPath) =>
             groups.Where((g, i) => paths[i].Contains(subPath)).ToArray();
-        public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public readonly List<GameObject> roots = new List<GameObject>();
-        public bool loaded = true;
     }
 
     public struct Scene
@@ -58,15 +57,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string name)
-        {
-            var d = loaded.FirstOrDefault(s => s.name == name);
-            if (d != null) Unload(d);
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
         // Once a frame: an asynchronous load advances a step (to 0.9 at most) and activates when allowed.
         internal static void Step()
         {
@@ -101,7 +91,6 @@ namespace UnityEngine.SceneManagement
         static void Unload(SceneData s)
         {
             foreach (var g in s.roots.ToList()) Host.DestroyNow(g);
-            s.loaded = false;
             loaded.Remove(s);
         }
 
@@ -116,8 +105,8 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
-    public enum SystemLanguage { Afrikaans, Arabic, Chinese, English, French, German, Japanese, Korean, Russian, Spanish, Unknown }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
+    public enum SystemLanguage { English, Korean }
 
     public static class Application
     {
@@ -136,7 +125,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string identifier => "com.example.escapegame";
         public static int targetFrameRate { get; set; }
-        public static bool isPlaying => true;
         public static readonly List<string> openedURLs = new List<string>();
         public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("[open url] " + url); }
         public static void Quit() { Debug.Log("[quit]"); Host.Quit(); }
@@ -250,11 +238,8 @@ namespace UnityEngine
             if (echo) Console.WriteLine(line);
         }
         public static void Log(object m) => Write("", m);
-        public static void Log(object m, Object context) => Write("", m);
         public static void LogWarning(object m) => Write("Warning: ", m);
-        public static void LogWarning(object m, Object context) => Write("Warning: ", m);
         public static void LogError(object m) => Write("Error: ", m);
-        public static void LogError(object m, Object context) => Write("Error: ", m);
         public static void LogException(Exception e) => Write("Exception: ", e);
         public static void DrawRay(Vector3 start, Vector3 dir, Color? color = null, float duration = 0) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color? color = null, float duration = 0) { }

@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
     {
@@ -49,15 +48,6 @@ namespace UnityEngine.Events
         public void Invoke() { InvokePersistent(); foreach (var l in listeners.ToList()) l(); }
         internal override UnityEventBase CloneFor(IDictionary<object, object> map) { var e = (UnityEvent)CopyPersistent(map); e.listeners = Rebind(listeners, map); return e; }
     }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T0 arg) { InvokePersistent(); foreach (var l in listeners.ToList()) l(arg); }
-        internal override UnityEventBase CloneFor(IDictionary<object, object> map) { var e = (UnityEvent<T0>)CopyPersistent(map); e.listeners = Rebind(listeners, map); return e; }
-    }
 }
 
 namespace UnityEngine
@@ -65,7 +55,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
 }
 
@@ -85,10 +74,7 @@ namespace UnityEngine.UI
         public void SetNativeSize() { }
     }
 
-    public class RawImage : Graphic
-    {
-        public Texture texture;
-    }
+    public class RawImage : Graphic { }
 
     public class Text : Graphic
     {
@@ -143,7 +129,6 @@ namespace UnityEngine.EventSystems
             if (pointerOverUI) results.Add(new RaycastResult { gameObject = pointerTarget });
         }
         public bool IsPointerOverGameObject() => pointerOverUI;
-        public bool IsPointerOverGameObject(int pointerId) => pointerOverUI;
         void OnEnable() { if (current == null) current = this; }
         void OnDisable() { if (current == this) current = null; }
     }
