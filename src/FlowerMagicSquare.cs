@@ -63,8 +63,7 @@ public class FlowerMagicSquare : MinigameBase
 
         PlayGameEFX("CH3_StoneMove");
         FlowerMagicSquarePot script = target.GetComponent<FlowerMagicSquarePot>();
-        if (script != null)
-            script.OnDragStart();
+        script.OnDragStart();
 
         oriPos = target.transform.position;
         offset = oriPos - sceneCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -sceneCam.transform.position.z));
@@ -116,8 +115,7 @@ public class FlowerMagicSquare : MinigameBase
             movingObject.ActionMove(target.transform, oriPos, false);
         }
 
-        if (targetScript != null)
-            targetScript.OnDragEnd();
+        targetScript.OnDragEnd();
         PlayGameEFX("CH3_StoneDown");
         mouseState = false;
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GooglePlayGames;
-using GooglePlayGames.OurUtils;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>

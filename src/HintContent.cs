@@ -19,7 +19,6 @@ public class HintContent : MonoBehaviour
 
     public void ShowHint(string index)
     {
-        indexString = index;
         strindex = index;
 
         HintList.SetActive(false);

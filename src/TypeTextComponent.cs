@@ -19,7 +19,7 @@ public class TypeTextComponent : MonoBehaviour
     public void SetText(string text, float speed)
     {
         label = GetComponent<Text>();
-        fullText = text ?? string.Empty;
+        fullText = text;
         this.speed = speed;
         elapsed = 0f;
         typing = true;
@@ -48,7 +48,7 @@ public class TypeTextComponent : MonoBehaviour
             return;
 
         elapsed += Time.deltaTime;
-        int count = speed > 0f ? Mathf.Min(fullText.Length, (int)(elapsed / speed)) : fullText.Length;
+        int count = Mathf.Min(fullText.Length, (int)(elapsed / speed));
         label.text = fullText.Substring(0, count);
         if (count >= fullText.Length)
             Complete();

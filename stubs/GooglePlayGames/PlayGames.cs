@@ -24,14 +24,11 @@ namespace GooglePlayGames
         public ILocalUser localUser => user;
         public SavedGameClient SavedGame { get; } = new SavedGameClient();
         public bool IsAuthenticated() => user.authenticated;
-        public void Authenticate(Action<bool> callback) => user.Authenticate(callback);
         public void SignOut() { user.authenticated = false; }
 
         class LocalUser : ILocalUser
         {
-            public bool authenticated { get; set; }
-            public string userName => authenticated ? "Player" : "";
-            public string id => authenticated ? "local" : "";
+            public bool authenticated;
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = signInSucceeds;
@@ -57,12 +54,5 @@ namespace GooglePlayGames
             bool ok = PlayGamesPlatform.Instance.IsAuthenticated() && File.Exists(PathOf(name));
             done?.Invoke(ok, ok ? File.ReadAllBytes(PathOf(name)) : null);
         }
-    }
-}
-
-namespace GooglePlayGames.OurUtils
-{
-    public static class Logger
-    {
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: scenes built by registered builders, Application, PlayerPrefs kept
 // in a file, Resources read from the shipped Resources folder, Debug to standard output, JsonUtility
-// handing on to Newtonsoft.Json, Screen, Analytics that records its events.
+// handing on to Newtonsoft.Json, Screen, Analytics that records its events, and the social platform
+// (Social, SocialPlatforms) that a sign-in plug-in activates.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -315,9 +316,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(System.Action<bool> callback);
     }
 

@@ -20,18 +20,6 @@ public class BootTests : GameTest
         Assert.Equal(string.Empty, gsm.GetKey<ItemList>(2));
         Assert.Equal("Setting", gsm.GetValue<GameText, string>("setting", "Eng"));
     }
-
-    [Fact]
-    public void FirstLoadingGaugeFillsBeforeBeforeLoadActivates()
-    {
-        Scenes.Register();
-        SceneManager.LoadScene("FirstLoading");
-        Host.Frame();
-        var gauge = FirstLoadingUI.instance.LoadingGage;
-        float seen = 0f;
-        Assert.True(Host.RunUntil(() => { if (SceneManager.GetActiveScene().name == "FirstLoading") seen = gauge.fillAmount; return SceneManager.GetActiveScene().name == "BeforeLoad"; }, 600));
-        Assert.Equal(1f, seen);
-    }
 }
 
 public class BootFlowTests : GameTest
@@ -42,16 +30,19 @@ public class BootFlowTests : GameTest
         Program.Boot();
         var scenes = new System.Collections.Generic.List<string>();
         bool logosEnded = false;
+        float gauge = 0f;
         Assert.True(Host.RunUntil(() =>
         {
             string name = SceneManager.GetActiveScene().name;
             if (name != null && (scenes.Count == 0 || scenes[^1] != name)) scenes.Add(name);
             if (name == "Boot") logosEnded = BeginUI.instance.ActionEnd && BeginUI.instance.FakeLoading.fillAmount >= 0.38f;
+            if (name == "FirstLoading" && FirstLoadingUI.instance != null) gauge = FirstLoadingUI.instance.LoadingGage.fillAmount;
             return Program.InScene(SceneName.Main);
         }, 6000));
 
         Assert.Equal(new[] { "Boot", "FirstLoading", "BeforeLoad", "Loading", "Main" }, scenes);
         Assert.True(logosEnded);
+        Assert.Equal(1f, gauge);
         var core = Core.instance;
         Assert.True(core.GameStartReady);
         Assert.True(core.RM != null && core.GSM != null && core.SRM != null && core.SDM != null && core.user != null && core.option != null);

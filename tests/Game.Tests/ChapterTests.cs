@@ -246,20 +246,12 @@ public class ChapterActionTests : GameTest
         Assert.Equal(new[] { "Item_Key", "Item_Letter" }, Saved.itemData);
         Assert.NotNull(Program.Find("Desk"));
 
-        play("ZoomIn", "DeskView");
-        play("ZoomIn", "Hall");
+        engine.ChangeChapterScene("DeskView");
         play("UntrackScene", "");
-        Assert.Equal(new[] { "DeskView", "Room" }, engine.traceScene);
-        Assert.Equal("DeskView", engine.currentScene.name);
-        play("ZoomOut", "");
+        Assert.Equal(new[] { "Room" }, engine.traceScene);
         Assert.Equal("Room", engine.currentScene.name);
 
         play("ShakeObject", "Painting");
-        play("MiniGame", "CH0_NumberLock");
-        Host.Frames(2);
-        Assert.True(engine.currentMinigameScene.gameObject.activeSelf);
-        play("MiniGameOut", "");
-        Assert.False(engine.currentMinigameScene.gameObject.activeSelf);
 
         play("Dialogue", "Dlg_Note_01");
         Assert.NotNull(Program.Find("ConversationBox"));

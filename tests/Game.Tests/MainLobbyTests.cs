@@ -95,8 +95,12 @@ public class SettingsTests : GameTest
         ToMain();
         Assert.Equal("Logo_E", Program.Find("Logo").GetComponent<SpriteRenderer>().sprite.name);
         Text label = null, earned = null;
+        Text[] places = null;
         Host.Build(() =>
         {
+            var desk = Scenes.Add<DanDeskLocallizer>("DanDesk");
+            places = Enumerable.Range(0, 6).Select(i => Scenes.Label("Label" + i, desk.transform)).ToArray();
+            Scenes.Set(desk, new { Eva = places[0], Eva_2 = places[1], Bethel = places[2], Molly = places[3], Rothem = places[4], Rothem2 = places[5] });
             var convert = Scenes.Add<ConvertTextLanguage>("Quest");
             label = Scenes.Label("QuestText", convert.transform);
             convert.convertText = new[] { new ConvertTextLanguage.GameTextLanguage { textBox = label, index = "quest00" } };
@@ -106,6 +110,7 @@ public class SettingsTests : GameTest
         Host.Frames(3);
         Assert.Equal("Get out of the room", label.text);
         Assert.Equal("Earned Time", earned.text);
+        Assert.Equal("Eva Eva Bethel Molly Rothem Rothem", string.Join(" ", places.Select(l => l.text)));
     }
 }
 

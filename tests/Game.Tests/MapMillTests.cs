@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class MapMillTests : GameTest
@@ -70,23 +69,6 @@ public class MapMillTests : GameTest
         Assert.False(Pinned("P_3_9") || Pinned("P_6_9"));
         Assert.Equal(7, Left());
         Assert.Equal(1, game.LR.positionCount);
-    }
-
-    [Fact]
-    public void DesksPlaceNamesReadInEnglish()
-    {
-        ToMain();
-        Core.instance.option.SetCurrentLanguage(Language.Eng);
-        Text[] labels = null;
-        Host.Build(() =>
-        {
-            var desk = Scenes.Add<DanDeskLocallizer>("DanDesk");
-            labels = Enumerable.Range(0, 6).Select(i => Scenes.Label("Label" + i, desk.transform)).ToArray();
-            Scenes.Set(desk, new { Eva = labels[0], Eva_2 = labels[1], Bethel = labels[2], Molly = labels[3], Rothem = labels[4], Rothem2 = labels[5] });
-        });
-        Host.Frame();
-
-        Assert.Equal("Eva Eva Bethel Molly Rothem Rothem", string.Join(" ", labels.Select(l => l.text)));
     }
 
     // Blocks are made from three prefabs, each with water on/off children and its collider on a child.

@@ -8,7 +8,7 @@ public class StarSignTests : GameTest
     public static string Act(string key, string type, string next = "end", int delay = 0, string value = "0") =>
         $"\"{key}\":{{\"Index\":\"{key}\",\"NextIndex\":\"{next}\",\"DelayType\":\"{delay}\",\"DelayValue\":\"{value}\",\"ActionEventType\":\"{type}\",\"ActTarget\":\"\"}}";
 
-    public static void Feed(string file, params string[] rows) => Core.instance.GSM.SetScriptData(file, "{" + string.Join(",", rows) + "}");
+    internal static void Feed(string file, params string[] rows) => Core.instance.GSM.SetScriptData(file, "{" + string.Join(",", rows) + "}");
 
     // Holes 0-18 in a row at y 2, 19-37 at y -2; two constellations of 19 stars in a row, each
     // with a handle ("Collider") at one end, shown by the buttons TombCeilingBtn_0 and _1.
