@@ -65,10 +65,7 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics
@@ -101,7 +98,7 @@ namespace UnityEngine
         internal static void Step()
         {
             var now = Contacts.Touching(All().ToList(), c => c.attachedRigidbody != null, (a, b) => a.bounds.Intersects(b.bounds));
-            Contacts.Dispatch(contacts, now, (a, b) => a.isTrigger || b.isTrigger, "OnTrigger", "OnCollision", c => c, (self, other) => new Collision { collider = other, contacts = new[] { new ContactPoint { point = Overlap(self.bounds, other.bounds) } } });
+            Contacts.Dispatch(contacts, now, (a, b) => a.isTrigger || b.isTrigger, "OnTrigger", "OnCollision", c => c, (self, other) => new Collision { contacts = new[] { new ContactPoint { point = Overlap(self.bounds, other.bounds) } } });
         }
     }
 

@@ -93,9 +93,6 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object { public int width = 1, height = 1; }
-    public class Texture2D : Texture { public Texture2D(int w, int h) { width = w; height = h; } }
-
     public class Sprite : Object { }
 
     public class Material : Object { }

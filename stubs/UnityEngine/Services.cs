@@ -186,8 +186,6 @@ namespace UnityEngine
         {
             { typeof(TextAsset), new[] { ".json", ".txt", ".bytes", ".csv", ".xml" } },
             { typeof(Sprite), new[] { ".png", ".jpg" } },
-            { typeof(Texture2D), new[] { ".png", ".jpg" } },
-            { typeof(Texture), new[] { ".png", ".jpg" } },
             { typeof(AudioClip), new[] { ".wav", ".mp3", ".ogg" } },
             { typeof(Audio.AudioMixer), new[] { ".mixer" } },
         };
@@ -199,7 +197,6 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(file);
             if (type == typeof(TextAsset)) o = new TextAsset(File.ReadAllText(file));
             else if (type == typeof(Sprite)) o = new Sprite();
-            else if (typeof(Texture).IsAssignableFrom(type)) o = new Texture2D(1, 1);
             else if (type == typeof(AudioClip)) o = new AudioClip();
             else if (type == typeof(Audio.AudioMixer)) o = new Audio.AudioMixer(File.ReadAllLines(file));
             else return null;
