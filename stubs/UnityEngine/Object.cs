@@ -57,8 +57,6 @@ namespace UnityEngine
             Host.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>().Concat(g is T t ? new[] { t } : new T[0])).ToArray();
     }
 
-    public enum Space { World, Self }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -82,7 +80,6 @@ namespace UnityEngine
         public Transform transform => tr;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         internal bool InWorld => !transform.root.gameObject.isAsset;
@@ -241,11 +238,7 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : q.x / s.x, s.y == 0 ? 0 : q.y / s.y, s.z == 0 ? 0 : q.z / s.z);
         }
 
-        public void Rotate(Vector3 euler, Space space = Space.Self)
-        {
-            var q = Quaternion.Euler(euler);
-            if (space == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 euler) => localRot = localRot * Quaternion.Euler(euler);
 
         public Transform parent { get => parentTr; set => SetParent(value, true); }
         public Transform root => parentTr == null ? this : parentTr.root;
@@ -286,7 +279,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
         public Vector2 anchoredPosition
@@ -336,12 +328,12 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.SetActive(src.activeSelf);
-            go.tag = src.tag; go.layer = src.layer;
+            go.tag = src.tag;
             map[src] = go; map[src.transform] = go.transform;
             if (parent != null) go.transform.SetParent(parent, false);
             var st = src.transform; var dt = go.transform;
             dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
-            if (st is RectTransform sr && dt is RectTransform dr) { dr.sizeDelta = sr.sizeDelta; dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; }
+            if (st is RectTransform sr && dt is RectTransform dr) dr.sizeDelta = sr.sizeDelta;
             foreach (var c in src.components)
                 if (c is not Transform && c.Alive) map[c] = go.AddComponent(c.GetType());
             foreach (var child in st.children.ToList()) CopyTree(child.gameObject, go.transform, map);

@@ -104,13 +104,10 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
     }
 
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
-
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public SpriteDrawMode drawMode;
         public Vector2 size = Vector2.one;
     }
 
@@ -133,7 +130,7 @@ namespace UnityEngine
     // There are no clips to play: Play changes nothing.
     public class Animator : Behaviour
     {
-        public void Play(int stateHash, int layer = -1, float normalizedTime = 0f) { }
+        public void Play(int stateHash) { }
     }
 
     public class AudioClip : Object

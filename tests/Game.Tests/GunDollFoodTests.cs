@@ -165,7 +165,6 @@ public class GunDollFoodTests : GameTest
         Ch5.Cam(game);
         var handler = Scenes.Add<FoodSizeHandler>("SizeHandler", root.transform);
         var jar = Scenes.Add<SpriteRenderer>("Jar", root.transform);
-        jar.drawMode = SpriteDrawMode.Sliced;
         jar.size = new Vector2(1, 4);
         var cups = new ObjFoodCup[4];
         for (int i = 0; i < 4; i++)
