@@ -118,11 +118,16 @@ public class ActionObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Jumps straight back to origin and clears both flags, which also stops a slide in progress.
+    /// Jumps straight back to origin and clears both flags, which also stops a slide in progress
+    /// and turns picking back on as its arrival would.
     /// </summary>
     public void ReverseAction()
     {
         Debug.Log("hihihihiihih3");
+        if (action && Core.instance != null)
+        {
+            Core.instance.input.InGamePickingSet(true);
+        }
         if (!isLocal)
         {
             transform.position = origin;

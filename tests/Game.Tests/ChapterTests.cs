@@ -124,6 +124,9 @@ public class ChapterActionTests : GameTest
         Tap("Drawer");
         Assert.Equal(new Vector3(2, -1, 0), drawer.transform.position);
         Assert.True(MEI.IsProgressable);
+        HRManager.instance.PlayAction("MoveObject", "Drawer");
+        HRManager.instance.PlayAction("ReverseMoveObject", "Drawer");
+        Assert.True(Core.instance.input.pickingEnable);
 
         var painting = Program.Find("Painting");
         MEI.IsProgressable = false;
