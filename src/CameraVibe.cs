@@ -13,17 +13,26 @@ public class CameraVibe : MonoBehaviour
     public float Duration = 0.1f;
     public float SlowDownRate = 1f;
 
-    bool shaking = true;
+    bool shaking = false;
 
+    /// <summary>
+    /// A call during a shake restarts its countdown and keeps the rest position it took.
+    /// </summary>
     public void ShakeCamera()
     {
+        if (shaking)
+        {
+            Duration = OriginDuration;
+            return;
+        }
+        shaking = true;
         Init();
         StartCoroutine(ShakingCamera());
     }
 
     /// <summary>
-    /// The camera and its rest position are read again on every shake, so Core.instance must exist
-    /// when a shake starts.
+    /// The camera and its rest position are read again each time a shake starts, so Core.instance
+    /// must exist then.
     /// </summary>
     void Init()
     {
@@ -46,6 +55,7 @@ public class CameraVibe : MonoBehaviour
             {
                 TargetCameraTr.localPosition = StartPosition;
                 Duration = OriginDuration;
+                shaking = false;
                 yield break;
             }
 

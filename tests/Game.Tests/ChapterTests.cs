@@ -386,9 +386,19 @@ public class ChapterUITests : GameTest
         PlayChapter0();
         var effects = EffectManager.instance;
         var cam = Core.instance.input.GameCam.transform;
+        int Shake()
+        {
+            int start = Time.frameCount;
+            effects.PlayEffect("CameraShake");
+            Assert.True(Host.RunUntil(() => cam.localPosition != new Vector3(0, 0, -10), 30));
+            Assert.True(Host.RunUntil(() => cam.localPosition == new Vector3(0, 0, -10), 300));
+            return Time.frameCount - start;
+        }
+        int frames = Shake();
         effects.PlayEffect("CameraShake");
-        Assert.True(Host.RunUntil(() => cam.localPosition != new Vector3(0, 0, -10), 30));
-        Assert.True(Host.RunUntil(() => cam.localPosition == new Vector3(0, 0, -10), 300));
+        Host.Frames(2);
+        Shake();
+        Assert.Equal(frames, Shake());
         effects.PlayEffect("Bleeding");
         Host.Frames(10);
         Assert.True(effects.bleed.imgEffect.enabled);
