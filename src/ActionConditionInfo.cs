@@ -21,7 +21,7 @@ public class ActionConditionInfo
     /// </summary>
     public ActionConditionType ConvertToEnum(string str)
     {
-        switch (str.ToLower())
+        switch (str.ToLowerInvariant())
         {
             case "exist":
                 return ActionConditionType.Exist;

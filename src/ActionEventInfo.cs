@@ -28,7 +28,7 @@ public class ActionEventInfo {
     /// a blank one, maps to None, which PlayAction answers with the "Exception action" warning.
     /// </summary>
     public ActionEventType ConvertToEnum(string str) {
-        switch (str.ToLower()) {
+        switch (str.ToLowerInvariant()) {
             case "changeobject": return ActionEventType.ChangeObject;
             case "dialogue": return ActionEventType.Dialogue;
             case "narration": return ActionEventType.Narration;

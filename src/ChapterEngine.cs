@@ -594,7 +594,7 @@ public class ChapterEngine : MonoBehaviour {
 
             // Every key read from the save must exist in the maps here. An unknown key throws
             // KeyNotFoundException and leaves the load half applied.
-            GameObject tempObj = new GameObject();
+            GameObject tempObj = null;
 
             // active
             foreach (KeyValuePair<string, bool> obj in ASM.Data.objActiveData)
