@@ -253,7 +253,7 @@ public class GameInput : MonoBehaviour {
         {
             CenterPivot.transform.position = ChapterEngine.instance.GetLeftTopWall();
             // Width walks right from the left-top wall, while Height walks toward smaller x, and
-            // the reached x becomes the lower bound.
+            // the reached x becomes the upper bound.
             while (ChapterEngine.instance.CheckingLeftTopWall())
             {
                 var pos = CenterPivot.transform.position;
@@ -273,7 +273,7 @@ public class GameInput : MonoBehaviour {
             }
             else if (camMoveType == CameraMoveType.Height)
             {
-                downBoundy = CenterPivot.transform.position.x;
+                upBoundy = CenterPivot.transform.position.x;
             }
 
             CenterPivot.transform.position = ChapterEngine.instance.GetRightDownWall();
@@ -296,7 +296,7 @@ public class GameInput : MonoBehaviour {
             }
             else if (camMoveType == CameraMoveType.Height)
             {
-                upBoundy = CenterPivot.transform.position.x;
+                downBoundy = CenterPivot.transform.position.x;
             }
         }
         // Restores the pivot, since the probing above leaves it at the right-down wall.

@@ -67,7 +67,8 @@ public static partial class Scenes
         // The camera slides between the walls, as far as they stay out of view.
         Set(room, new { LeftTopWall = Wall("LeftTopWall", -12, room.transform), RightDownWall = Wall("RightDownWall", 12, room.transform) });
         var desk = Room("DeskView", engine.transform, CameraMoveType.Height, Thing("Key", -1, 0), Thing("Note", 1, 0), Thing("Letter", 0, 1));
-        Set(desk, new { LeftTopWall = Wall("LeftTopWall", 0, desk.transform), RightDownWall = Wall("RightDownWall", 0, desk.transform) });
+        // Height probes from the top wall toward smaller x and from the bottom wall toward larger x.
+        Set(desk, new { LeftTopWall = Wall("LeftTopWall", 12, desk.transform), RightDownWall = Wall("RightDownWall", -12, desk.transform) });
 
         var credit = Obj("EndingCredit", null, false).AddComponent<EndingCredit>();
         Set(credit, new { RollUpObj = Obj("RollUp", credit.transform), EndTextObj = Obj("EndText", credit.transform), EndPos = 1f });
