@@ -27,9 +27,9 @@ public class GameInput : MonoBehaviour {
     //터치시작 카메라 회전값
     protected Quaternion firstRot = Quaternion.identity;
     //터치시작 카메라 이동값
-    protected Vector2 firstPivotPos = Vector2.zero;
+    protected Vector3 firstPivotPos = Vector3.zero;
     //초기조작계 셋팅이 끝난 카메라 이동값
-    private Vector2 originPivotPos = Vector2.zero;
+    private Vector3 originPivotPos = Vector3.zero;
 
     //조작활성화
     [HideInInspector]

@@ -81,8 +81,10 @@ public class ChapterInputTests : GameTest
         var pivot = engine.currentScene.camPivot.transform;
         var middle = new Vector2(640, 360);
 
+        pivot.position = new Vector3(0, 0, 1);
         Host.Drag(middle, middle + new Vector2(-20, 0));
         Assert.Equal(2f, pivot.position.x, 3);
+        Assert.Equal(1f, pivot.position.z);
         Assert.Equal("Room", engine.currentScene.name);
 
         Tap("Desk");
@@ -97,7 +99,9 @@ public class ChapterInputTests : GameTest
         Assert.Equal(360f - 3f, hall.eulerAngles.y, 2);
 
         var input = Core.instance.input;
+        hall.position = new Vector3(0, 0, 1);
         input.InGameInputSet(input.GameCam, input.CenterPivot, CameraMoveType.Fix);
+        Assert.Equal(1f, hall.position.z);
         Host.Drag(middle, middle + new Vector2(-300, 0));
         Assert.Equal(360f - 3f, hall.eulerAngles.y, 2);
         Host.Tap(Host.ScreenPoint(Program.Find("HallDoor"), input.GameCam));
