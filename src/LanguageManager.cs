@@ -46,10 +46,6 @@ public class LanguageManager : MonoBehaviour
     // enum to string
     public string EnumToString()
     {
-        // The language is set to Korean on every call, so this always returns "Kor" and overwrites
-        // curLanguage.
-        curLanguage = SystemLanguage.Korean;
-
         switch (curLanguage)
         {
             case SystemLanguage.Korean:

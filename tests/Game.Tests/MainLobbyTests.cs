@@ -111,6 +111,9 @@ public class SettingsTests : GameTest
         Assert.Equal("Get out of the room", label.text);
         Assert.Equal("Earned Time", earned.text);
         Assert.Equal("Eva Eva Bethel Molly Rothem Rothem", string.Join(" ", places.Select(l => l.text)));
+        var language = new GameObject("Language").AddComponent<LanguageManager>();
+        language.SetCurLanguage(LanguageManager.SystemLanguage.English);
+        Assert.Equal("Eng", language.EnumToString());
     }
 }
 
