@@ -187,6 +187,7 @@ public class LoadSceneManager : MonoBehaviour {
     public void LoadSceneMain()
     {
         targetSceneName = SceneName.Main;
+        currentSceneName = targetSceneName;
         SceneManager.LoadScene(targetSceneName.ToString());
     }
 
