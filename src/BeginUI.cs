@@ -121,10 +121,6 @@ public class BeginUI : MonoBehaviour
     }
     void UpdateCollaboLogoStep(float deltatime)
     {
-        // Time is added twice per frame here, so this logo runs at double speed compared with the
-        // company logo.
-        addLogoTime += deltatime;
-
         SetRawImageAlpha(objCollaboLogo, addLogoAlpha);
 
         if (addLogoTime <= logoBaseTime - logoFadeTime * 0.5f)
