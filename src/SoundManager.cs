@@ -78,12 +78,13 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// IsPause is never cleared here, so a later call while stopped can restart the clip.
+    /// Resumes only music that PauseGameBGM paused, and clears the pause.
     /// </summary>
     public void ReplayGameBGM()
     {
         if (!IsPause || bgm.clip == null || bgm.isPlaying)
             return;
+        IsPause = false;
         bgm.Play();
     }
 
@@ -198,9 +199,13 @@ public class SoundManager : MonoBehaviour
                 efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
                 efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
                 break;
-            // Chapter 6 loads the chapter 5 mixer but leaves the outputs as they were.
+            // Chapter 6 uses the chapter 5 mixer.
             case 6:
                 play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + "Chapter" + (int)5);
+                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
                 break;
 
             default:
