@@ -156,6 +156,7 @@ public class ADManager : MonoBehaviour {
 		// When not ready, a reload starts and this call shows nothing.
 		if(!interstitial.IsLoaded())
 		{
+			interstitial.Destroy();
 			RequestInterstitialAd();
 			return;
 			
