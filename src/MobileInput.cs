@@ -47,7 +47,7 @@ public class MobileInput : GameInput {
             {
                 InputUpdate(touch.position);
             }
-            else if (touch.phase == TouchPhase.Ended)
+            else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
                 InputEnd(touch.position);
             }
