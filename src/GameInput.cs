@@ -27,9 +27,9 @@ public class GameInput : MonoBehaviour {
     //터치시작 카메라 회전값
     protected Quaternion firstRot = Quaternion.identity;
     //터치시작 카메라 이동값
-    protected Vector2 firstPivotPos = Vector2.zero;
+    protected Vector3 firstPivotPos = Vector3.zero;
     //초기조작계 셋팅이 끝난 카메라 이동값
-    private Vector2 originPivotPos = Vector2.zero;
+    private Vector3 originPivotPos = Vector3.zero;
 
     //조작활성화
     [HideInInspector]
@@ -253,7 +253,7 @@ public class GameInput : MonoBehaviour {
         {
             CenterPivot.transform.position = ChapterEngine.instance.GetLeftTopWall();
             // Width walks right from the left-top wall, while Height walks toward smaller x, and
-            // the reached x becomes the lower bound.
+            // the reached x becomes the upper bound.
             while (ChapterEngine.instance.CheckingLeftTopWall())
             {
                 var pos = CenterPivot.transform.position;
@@ -273,7 +273,7 @@ public class GameInput : MonoBehaviour {
             }
             else if (camMoveType == CameraMoveType.Height)
             {
-                downBoundy = CenterPivot.transform.position.x;
+                upBoundy = CenterPivot.transform.position.x;
             }
 
             CenterPivot.transform.position = ChapterEngine.instance.GetRightDownWall();
@@ -296,7 +296,7 @@ public class GameInput : MonoBehaviour {
             }
             else if (camMoveType == CameraMoveType.Height)
             {
-                upBoundy = CenterPivot.transform.position.x;
+                downBoundy = CenterPivot.transform.position.x;
             }
         }
         // Restores the pivot, since the probing above leaves it at the right-down wall.
