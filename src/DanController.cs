@@ -64,8 +64,12 @@ public class DanController : MonoBehaviour
 
     void Update()
     {
-        // Once the destination is reached, Update stops, and rb.velocity keeps its last value.
-        if (IsOnDestination) return;
+        // Once the destination is reached, Update stops, and the body is halted.
+        if (IsOnDestination)
+        {
+            rb.velocity = Vector2.zero;
+            return;
+        }
         CalPosition();
         CastRay();
         MovePosition();
@@ -161,10 +165,20 @@ public class DanController : MonoBehaviour
 
     void MovePosition()
     {
-        // When blocked on opposite sides, no velocity is set this frame and the body keeps its
-        // previous one.
-        if (colliderInfo[Dir.Up].onCollision && colliderInfo[Dir.Down].onCollision) return;
-        if (colliderInfo[Dir.Right].onCollision && colliderInfo[Dir.Left].onCollision) return;
+        // When blocked on opposite sides, that axis does not move and takes no push-back; the
+        // other axis moves as usual.
+        if (colliderInfo[Dir.Up].onCollision && colliderInfo[Dir.Down].onCollision)
+        {
+            velocity.y = 0f;
+            colliderInfo[Dir.Up].SetOff();
+            colliderInfo[Dir.Down].SetOff();
+        }
+        if (colliderInfo[Dir.Right].onCollision && colliderInfo[Dir.Left].onCollision)
+        {
+            velocity.x = 0f;
+            colliderInfo[Dir.Right].SetOff();
+            colliderInfo[Dir.Left].SetOff();
+        }
         if (colliderInfo[Dir.Up].onCollision)
         {
             velocity.y -= colliderInfo[Dir.Up].distance;

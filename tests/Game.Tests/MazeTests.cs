@@ -179,4 +179,22 @@ public class MazeTests : GameTest
         Assert.True(dan.position == stopped);
         Assert.False(game.IsDone);
     }
+
+    [Fact]
+    public void BetweenTwoNearWallsDanStillWalksAlongThem()
+    {
+        ToMain();
+        var game = OpenMinigame<CityMap>(CityMapScene);
+        foreach (float y in new[] { 0.3f, -0.6f })
+        {
+            var wall = Scenes.Obj("Map", game.transform).AddComponent<BoxCollider2D>();
+            wall.size = new Vector2(3, 0.2f);
+            wall.transform.position = new Vector3(0, y);
+        }
+        Host.Frame();
+        ((IPointerDownHandler)game.DC.JC).OnPointerDown(Pointer(Vector2.right));
+        Host.Frames(30);
+        Assert.InRange(game.DC.transform.position.x, 0.5f, 1.5f);
+        Assert.InRange(game.DC.transform.position.y, -0.01f, 0.01f);
+    }
 }
