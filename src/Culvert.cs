@@ -345,7 +345,7 @@ public class Culvert : MinigameBase
 
         float curFov = Mathf.Lerp(startFov, endFov, time);
         // Lerp clamps time to 1, so the size reaches endFov exactly and the loop ends.
-        while (!Mathf.Approximately(currentRoom.sceneCam.orthographicSize, endFov))
+        while (!Mathf.Approximately(curFov, endFov))
         {
             time += Time.deltaTime / changingTime;
             curFov = Mathf.Lerp(startFov, endFov, time);
@@ -374,7 +374,7 @@ public class Culvert : MinigameBase
         }
 
         float curFov = Mathf.Lerp(startFov, endFov, time);
-        while (!Mathf.Approximately(currentRoom.sceneCam.fieldOfView, endFov))
+        while (!Mathf.Approximately(curFov, endFov))
         {
             time += Time.deltaTime / changingTime;
             curFov = Mathf.Lerp(startFov, endFov, time);
