@@ -39,4 +39,15 @@ public class LetterBagKnot : MonoBehaviour
             colliderObject = null;
         }
     }
+
+    void OnTriggerExit(Collider other)
+    {
+        // Leaving the hole it picked up drops the link, so a knot let go away from it is not put
+        // there.
+        if (other.gameObject == colliderObject)
+        {
+            IsOnKnotHole = false;
+            colliderObject = null;
+        }
+    }
 }

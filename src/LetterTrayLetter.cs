@@ -62,6 +62,17 @@ public class LetterTrayLetter : MonoBehaviour
         }
     }
 
+    void OnTriggerExit2D(Collider2D other)
+    {
+        // Leaving the drawer it picked up drops the link, so a letter let go away from it does not
+        // go in.
+        if (other.GetComponent<LetterTrayDrawer>() == Drawer)
+        {
+            IsOnDrawer = false;
+            Drawer = null;
+        }
+    }
+
     public bool CheckCorrectParent()
     {
         // A letter outside any drawer counts as wrong.

@@ -60,6 +60,7 @@ public class MovingObject : MonoBehaviour {
         }
         moving[pointer].tr = trans;
         moving[pointer].toPos = endVec;
+        moving[pointer].isInUse = true;
 
         if (moveInLocalposition)
             StartCoroutine(MoveObjectInLocalPosition(pointer));
@@ -83,9 +84,9 @@ public class MovingObject : MonoBehaviour {
             moving[currentPointer].tr.position = cur;
             yield return null;
         }
-        // Each finished move decrements the pointer, so it returns to -1 once all started moves
-        // end.
-        pointer--;
+        // A finished move frees its slot; the pointer keeps its place, so the next move takes the
+        // slot after it.
+        moving[currentPointer].isInUse = false;
     }
     protected IEnumerator MoveObjectInLocalPosition(int currentPointer)
     {
@@ -100,7 +101,7 @@ public class MovingObject : MonoBehaviour {
             moving[currentPointer].tr.localPosition = cur;
             yield return null;
         }
-        pointer--;
+        moving[currentPointer].isInUse = false;
     }
 
     /// <summary>
@@ -108,9 +109,12 @@ public class MovingObject : MonoBehaviour {
     /// </summary>
     public bool CheckEnd()
     {
-        if (pointer > -1)
+        for (int i = 0; i < moving.Length; i++)
         {
-            return false;
+            if (moving[i].isInUse)
+            {
+                return false;
+            }
         }
         return true;
     }

@@ -104,6 +104,37 @@ public class LetterTests : GameTest
         Assert.False(game.IsDone);
     }
 
+    // Takes an object over another and lets it go at a spot away from both.
+    static void DragOver(string from, string over, Vector3 to, Camera cam)
+    {
+        Host.MouseDown(Host.ScreenPoint(Host.FindActive(from), cam)); Host.Frame();
+        Host.MouseMove(Host.ScreenPoint(Host.FindActive(over), cam)); Host.Frames(2);
+        Host.MouseMove(cam.WorldToScreenPoint(to)); Host.Frames(2);
+        Host.MouseUp(cam.WorldToScreenPoint(to)); Host.Frames(20);
+    }
+
+    [Fact]
+    public void ALetterLetGoAwayFromADrawerItCrossedAndLettersLetGoInTurnAllGoBack()
+    {
+        ToMain();
+        var game = OpenMinigame<LetterTray>(TrayScene);
+        LetterTrayLetter letter0 = game.Letters[0], letter1 = game.Letters[1];
+        Vector3 home0 = letter0.transform.position = new Vector3(-3, -2.5f, 0), home1 = letter1.transform.position = new Vector3(3, -2.5f, 0);
+        DragOver("Letter_0", "Drawer_1", new Vector3(0, 4.5f, 0), game.sceneCam);
+        Assert.Null(letter0.Parent);
+        Near(home0, letter0.transform.position);
+
+        // Letter 0 is back home while letter 1 still returns when letter 0 is tapped.
+        Host.Drag(Host.ScreenPoint(letter0.gameObject, game.sceneCam), game.sceneCam.WorldToScreenPoint(new Vector3(-3, 0, 0)), 1);
+        Host.Frames(3);
+        Host.Drag(Host.ScreenPoint(letter1.gameObject, game.sceneCam), game.sceneCam.WorldToScreenPoint(new Vector3(3, 0, 0)), 1);
+        Host.Frames(6);
+        Host.Tap(Host.ScreenPoint(letter0.gameObject, game.sceneCam));
+        Host.Frames(20);
+        Near(home0, letter0.transform.position);
+        Near(home1, letter1.transform.position);
+    }
+
     // Hole and knot prefabs as LetterBag places them: holes are 3D triggers, knots carry a body,
     // their box standing before the hole's so a ray from the camera meets the knot first.
     static void BagScene()
@@ -171,6 +202,12 @@ public class LetterTests : GameTest
         Near(hole2.transform.position, knot1.transform.position);
         Assert.Equal(1, hole2.GetComponent<LetterBagKnotHole>().childKnot);
         Assert.Equal(0, Host.FindActive("KnotHole_1").GetComponent<LetterBagKnotHole>().childKnot);
+        Assert.Equal("1/3", game.CounterText.text);
+
+        // Taken over the empty hole 0 and let go in the middle, knot 1 goes back to hole 2.
+        DragOver("Knot_1", "KnotHole_0", Vector3.zero, game.sceneCam);
+        Assert.Same(hole2.transform, knot1.transform.parent);
+        Near(hole2.transform.position, knot1.transform.position);
         Assert.Equal("1/3", game.CounterText.text);
     }
 }
