@@ -94,7 +94,8 @@ public class GunShoot : MinigameBase
 
     protected override bool CheckingCompleteMinigame()
     {
-        // Approximately allows for floating-point error collected over repeated Rotate calls.
-        return Mathf.Approximately(transGun.rotation.z, Quaternion.Euler(0, 0, answerGunRotZ).z);
+        // A fixed margin allows for floating-point error collected over repeated Rotate calls; the
+        // next step either side is about 0.03 away.
+        return Mathf.Abs(transGun.rotation.z - Quaternion.Euler(0, 0, answerGunRotZ).z) < 0.001f;
     }
 }

@@ -82,6 +82,8 @@ public class GunDollFoodTests : GameTest
 
         Hit(game, "Collider_Down", 12);
         Assert.InRange(game.transGun.eulerAngles.z, 25f, 26f);
+        Hit(game, "Collider_Up", 30);   // up to the other limit and back: the rounding adds up
+        Hit(game, "Collider_Down", 30);
         Hit(game, "Collider_Up", 12);
         Hit(game, "Collider_Trigger");
         Assert.True(game.IsDone);
