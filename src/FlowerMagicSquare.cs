@@ -63,7 +63,9 @@ public class FlowerMagicSquare : MinigameBase
 
         PlayGameEFX("CH3_StoneMove");
         FlowerMagicSquarePot script = target.GetComponent<FlowerMagicSquarePot>();
-        script.OnDragStart();
+        // The city map item has no pot.
+        if (script != null)
+            script.OnDragStart();
 
         oriPos = target.transform.position;
         offset = oriPos - sceneCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -sceneCam.transform.position.z));
@@ -115,7 +117,8 @@ public class FlowerMagicSquare : MinigameBase
             movingObject.ActionMove(target.transform, oriPos, false);
         }
 
-        targetScript.OnDragEnd();
+        if (targetScript != null)
+            targetScript.OnDragEnd();
         PlayGameEFX("CH3_StoneDown");
         mouseState = false;
     }

@@ -30,10 +30,7 @@ public class FlowerTests : GameTest
             render.sortingOrder = 10 + i;
             Scenes.Set(pots[i], new { trans = pots[i].transform, render });
         }
-        // The map item carries a pot that is not one of the square's.
-        var map = Scenes.Obj("Item_CityMap", root.transform, true, typeof(BoxCollider2D)).AddComponent<FlowerMagicSquarePot>();
-        map.transform.position = new Vector3(0, -3.5f, 0);
-        map.render = map.gameObject.AddComponent<SpriteRenderer>();
+        Scenes.Obj("Item_CityMap", root.transform, true, typeof(BoxCollider2D)).transform.position = new Vector3(0, -3.5f, 0);
         Scenes.Set(game, new
         {
             sceneCam = cam,
