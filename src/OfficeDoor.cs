@@ -410,8 +410,9 @@ public class OfficeDoor : MinigameBase
 
         IsMoving = true;        
         // Lerp clamps time at 1, so the loop ends once the target is reached after moveTime
-        // seconds (0.2).
-        while (!WoodBoard.localPosition.Equals(toPos))
+        // seconds (0.2). The comparison is approximate, as start plus the full offset may miss
+        // toPos by a rounding step.
+        while (WoodBoard.localPosition != toPos)
         {            
             time += (Time.deltaTime / moveTime);
             cur = Vector3.Lerp(start, toPos, time);
