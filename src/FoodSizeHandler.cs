@@ -18,6 +18,7 @@ public class FoodSizeHandler : MonoBehaviour
         public Vector2 toSize;
         public bool isInUse;
         public int pointer;
+        public Coroutine routine;
 
         public objSize(SpriteRenderer _sprite, Vector2 _toSize, bool _isInUse, int _pointer)
         {
@@ -56,10 +57,11 @@ public class FoodSizeHandler : MonoBehaviour
         // freed before the new run starts.
         if(CheckingIsOnCoroutines(_sprite, out _pointer))
         {
-            StopCoroutine(ResizeObject(_pointer));
+            StopCoroutine(sizing[_pointer].routine);
             sizing[_pointer].sprite.size = sizing[_pointer].toSize;
             sizing[_pointer].isInUse = false;
             sizing[_pointer].pointer = -1;
+            count--;
         }
 
         pointer++;
@@ -70,7 +72,7 @@ public class FoodSizeHandler : MonoBehaviour
         sizing[pointer].toSize = _tosize;
         sizing[pointer].pointer = pointer;
         
-        StartCoroutine(ResizeObject(pointer));
+        sizing[pointer].routine = StartCoroutine(ResizeObject(pointer));
     }
 
     protected IEnumerator ResizeObject(int currentPointer)
@@ -94,17 +96,15 @@ public class FoodSizeHandler : MonoBehaviour
         }
         sizing[currentPointer].isInUse = false;
         count--;
-        pointer--;
     }
 
     //execute coroutine, return result , if execute coroutine : True, other False
     bool CheckingIsOnCoroutines(SpriteRenderer sprite, out int pointer)
     {
-        // Finds the first slot holding this sprite, and returns whether it is running and its
-        // index.
+        // Finds the running slot of this sprite, and returns whether there is one and its index.
         for(int i = 0; i < sizing.Length; i ++)
         {
-            if(sizing[i].sprite == sprite)
+            if(sizing[i].sprite == sprite && sizing[i].isInUse)
             {
                 pointer = sizing[i].pointer;
                 return sizing[i].isInUse;

@@ -231,4 +231,30 @@ public class GunDollFoodTests : GameTest
         Pour(game, "Cup_2", "Cup_3");
         Assert.True(game.IsDone);
     }
+
+    [Fact]
+    public void ResizesThatOverlapEachEndAtTheirLastTarget()
+    {
+        ToMain();
+        var game = OpenFood();
+        var (h, jar, cup0, cup1) = (game.sizeHandler, game.sprite, game.Cups[0].sprite, game.Cups[1].sprite);
+        void Resize(SpriteRenderer s, float y, int frames) { h.ActionSpriteResize(s, new Vector2(1, y)); Host.Frames(frames); }
+        Pour(game);
+        Resize(cup0, 1, 6);
+        Resize(jar, 2, 7);      // the cup's run ends while the jar's goes on
+        Resize(cup1, 1, 0);
+        Assert.True(Host.RunUntil(() => h.count == 0, 120));
+        Assert.Equal("2.0 1.0 1.0", $"{jar.size.y:F1} {cup0.size.y:F1} {cup1.size.y:F1}");
+
+        // A resize of a running sprite ends its run, wherever its finished runs lie in the ring.
+        for (int i = 0; i < 14; i++) Resize(jar, 2, 0);
+        foreach (var y in new[] { 3f, 1f })
+        {
+            Resize(jar, y + 1, 3);
+            Resize(jar, y, 0);
+            Assert.True(Host.RunUntil(() => h.count == 0, 120));
+            Assert.Equal(y, jar.size.y, 1);
+        }
+
+    }
 }
