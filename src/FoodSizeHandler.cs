@@ -114,6 +114,21 @@ public class FoodSizeHandler : MonoBehaviour
         return false;
     }
 
+    void OnEnable()
+    {
+        // Closing the minigame stops the running resizes; on opening again each ends at its target
+        // and frees its slot, so count drops back to zero.
+        for (int i = 0; i < sizing.Length; i++)
+        {
+            if (sizing[i].isInUse)
+            {
+                sizing[i].sprite.size = sizing[i].toSize;
+                sizing[i].isInUse = false;
+                count--;
+            }
+        }
+    }
+
     private void OnDestroy()
     {
         StopAllCoroutines();

@@ -256,5 +256,12 @@ public class GunDollFoodTests : GameTest
             Assert.Equal(y, jar.size.y, 1);
         }
 
+        // A close in mid-pour stops the runs; opened again, they end and clicks are taken.
+        Press("Cup_2", game.sceneCam);
+        game.gameObject.SetActive(false);
+        game.gameObject.SetActive(true);
+        Assert.Equal(2.8f, jar.size.y, 3);
+        Pour(game, "Cup_1");
+        Assert.Equal(1.2f, jar.size.y, 1);
     }
 }
