@@ -234,7 +234,7 @@ public class Pumpkin : MinigameBase
         endPos = Input.mousePosition;
         float distance = Vector2.Distance(startPos, endPos);
         // Anything shorter is treated as a tap, not a swipe, and neither passes nor fails.
-        if (distance >= 0.1f)
+        if (distance >= minDistance)
         {
             // A wrong swipe direction fails the whole level immediately; there are no retries.
             if(Arrows[currentCommand].CheckingInputCommand(startPos,endPos)) {

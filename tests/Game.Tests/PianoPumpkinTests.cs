@@ -147,6 +147,7 @@ public class PianoPumpkinTests : GameTest
         Host.Frame();
         Assert.False(game.UIBtnStart.activeSelf);
         Host.Tap(center);
+        Host.Drag(center, center + new Vector2(8, -6), 2);   // a tap with a shaking finger
         Assert.False(game.UIFail.activeSelf);
         Swipe(0, -1);
         Assert.True(game.UIFail.activeSelf);
