@@ -129,6 +129,11 @@ public class Pumpkin : MinigameBase
     /// </summary>
     private void InitProcess() {
         GameProcess = InGameStep.Ready;
+        // A restart after a failed level fades that level's image out before level 0's comes in.
+        if (currentLevel > 0)
+        {
+            StartCoroutine(ChangeColor(currentLevel, 0));
+        }
         currentLevel = 0;
         RenderingPumpkin();
         pumpkinKnife.gameObject.SetActive(false);

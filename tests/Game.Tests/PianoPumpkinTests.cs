@@ -167,5 +167,7 @@ public class PianoPumpkinTests : GameTest
         Assert.True(game.UIBtnStart.activeSelf);
         Assert.Equal(0, game.currentLevel);
         Assert.False(game.IsDone);
+        Host.Frames(60);
+        Assert.Equal((1f, 0f), (game.ImgPumpkin[0].color.a, game.ImgPumpkin[1].color.a));
     }
 }
