@@ -85,12 +85,12 @@ public class FinalGame : MinigameBase
                 targetScript.SetBefore();
                 targetScript.SetOrderInLayer(FinalGameTarget.Order.basic);
             }
-            else if (targetScript.current.havingMemo == true && targetScript.before.abletoAdd == true)
+            else if (targetScript.current.havingMemo == true && targetScript.before.abletoAdd == true && targetScript.current.abletoAdd == true)
             {
                 ChangeTargets(targetScript);
                 targetScript.SetOrderInLayer(FinalGameTarget.Order.basic);
             }
-            else if (targetScript.current.havingMemo == true && targetScript.before.abletoAdd == false)
+            else
             {
                 targetScript.SetOrderInLayer(FinalGameTarget.Order.basic);
                 movingObject.ActionMove(target.transform, oriPos, false);

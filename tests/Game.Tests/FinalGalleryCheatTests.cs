@@ -69,6 +69,15 @@ public class FinalGalleryCheatTests : GameTest
         Assert.Same(Memo(0), BoxOf("Box0").currentMemo);
         Assert.Same(Memo(2), BoxOf("Pile0").currentMemo);
         Assert.False(game.IsDone);
+
+        // Piles take no memo: one dropped on the empty pile, or from a box on a taken pile, goes back.
+        Mg5.Drag(Memo(2).gameObject, cam, 0, -2);
+        Assert.True(Vector2.Distance(new Vector2(-2, -2), Memo(2).transform.position) < 0.01f);
+        Assert.Equal(20, Memo(2).spriteRenderer.sortingOrder);
+        Mg5.Drag(Memo(0).gameObject, cam, 2, -2);
+        Assert.True(Vector2.Distance(new Vector2(-2, 2), Memo(0).transform.position) < 0.01f);
+        Assert.Same(Memo(0), BoxOf("Box0").currentMemo);
+        Assert.Same(Memo(1), BoxOf("Pile2").currentMemo);
     }
 
     [Fact]
