@@ -100,7 +100,7 @@ public class StarSign : MinigameBase
                               -sceneCam.transform.position.z);
 
         curPos = sceneCam.ScreenToWorldPoint(vmp) + offset;
-        target.transform.localPosition = curPos;
+        target.transform.position = curPos;
     }
     protected override void OnClickEnd()
     {

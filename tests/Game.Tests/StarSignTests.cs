@@ -96,6 +96,7 @@ public class StarSignTests : GameTest
     public void ADropSnapsToAHoleTwoStarsInAHoleDoNotCountAndAButtonHidesAndResets()
     {
         var game = Open();
+        game.transform.position = new Vector3(3, 1, 0);   // the scene away from the world origin
         var c0 = game.infoConstellation[0];
         Press("TombCeilingBtn_0", game.sceneCam);
         Move(0, game.sceneCam, 0.05f, 2.05f);
