@@ -113,13 +113,11 @@ public class Piano : MinigameBase
         IsDone = true;
         AutoSave(gameObject.name);
 
-        // The null check covers the save call only; the next line uses Core.instance directly.
         if (null != Core.instance)
         {
             Core.instance.ASM.SaveManually();
+            Core.instance.input.inputEnable = true;
         }
-
-        Core.instance.input.inputEnable = true;
 
         AfterAction();
     }
