@@ -111,8 +111,8 @@ public class Paper : MinigameBase
 
 
         Vector2 vInter = Vector2.zero;
-        // The second argument is a direction, but CalcInterSection treats it as an end point.
-        if (CalcInterSection(Mid, new Vector3(dir.y, -dir.x, 0)
+        // The second argument is a point on the perpendicular through Mid.
+        if (CalcInterSection(Mid, Mid + new Vector3(dir.y, -dir.x, 0)
            , new Vector2(-10, 2), new Vector2(10, 2), ref vInter))
         // 어떤 선분Curve에 교점이 있다면?
 
