@@ -129,6 +129,11 @@ public class Pumpkin : MinigameBase
     /// </summary>
     private void InitProcess() {
         GameProcess = InGameStep.Ready;
+        // A restart after a failed level fades that level's image out before level 0's comes in.
+        if (currentLevel > 0)
+        {
+            StartCoroutine(ChangeColor(currentLevel, 0));
+        }
         currentLevel = 0;
         RenderingPumpkin();
         pumpkinKnife.gameObject.SetActive(false);
@@ -234,7 +239,7 @@ public class Pumpkin : MinigameBase
         endPos = Input.mousePosition;
         float distance = Vector2.Distance(startPos, endPos);
         // Anything shorter is treated as a tap, not a swipe, and neither passes nor fails.
-        if (distance >= 0.1f)
+        if (distance >= minDistance)
         {
             // A wrong swipe direction fails the whole level immediately; there are no retries.
             if(Arrows[currentCommand].CheckingInputCommand(startPos,endPos)) {

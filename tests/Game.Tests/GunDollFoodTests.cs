@@ -82,6 +82,8 @@ public class GunDollFoodTests : GameTest
 
         Hit(game, "Collider_Down", 12);
         Assert.InRange(game.transGun.eulerAngles.z, 25f, 26f);
+        Hit(game, "Collider_Up", 30);   // up to the other limit and back: the rounding adds up
+        Hit(game, "Collider_Down", 30);
         Hit(game, "Collider_Up", 12);
         Hit(game, "Collider_Trigger");
         Assert.True(game.IsDone);
@@ -228,5 +230,38 @@ public class GunDollFoodTests : GameTest
         Assert.Equal(2.4f, game.sprite.size.y, 3);
         Pour(game, "Cup_2", "Cup_3");
         Assert.True(game.IsDone);
+    }
+
+    [Fact]
+    public void ResizesThatOverlapEachEndAtTheirLastTarget()
+    {
+        ToMain();
+        var game = OpenFood();
+        var (h, jar, cup0, cup1) = (game.sizeHandler, game.sprite, game.Cups[0].sprite, game.Cups[1].sprite);
+        void Resize(SpriteRenderer s, float y, int frames) { h.ActionSpriteResize(s, new Vector2(1, y)); Host.Frames(frames); }
+        Pour(game);
+        Resize(cup0, 1, 6);
+        Resize(jar, 2, 7);      // the cup's run ends while the jar's goes on
+        Resize(cup1, 1, 0);
+        Assert.True(Host.RunUntil(() => h.count == 0, 120));
+        Assert.Equal("2.0 1.0 1.0", $"{jar.size.y:F1} {cup0.size.y:F1} {cup1.size.y:F1}");
+
+        // A resize of a running sprite ends its run, wherever its finished runs lie in the ring.
+        for (int i = 0; i < 14; i++) Resize(jar, 2, 0);
+        foreach (var y in new[] { 3f, 1f })
+        {
+            Resize(jar, y + 1, 3);
+            Resize(jar, y, 0);
+            Assert.True(Host.RunUntil(() => h.count == 0, 120));
+            Assert.Equal(y, jar.size.y, 1);
+        }
+
+        // A close in mid-pour stops the runs; opened again, they end and clicks are taken.
+        Press("Cup_2", game.sceneCam);
+        game.gameObject.SetActive(false);
+        game.gameObject.SetActive(true);
+        Assert.Equal(2.8f, jar.size.y, 3);
+        Pour(game, "Cup_1");
+        Assert.Equal(1.2f, jar.size.y, 1);
     }
 }

@@ -147,6 +147,7 @@ public class PianoPumpkinTests : GameTest
         Host.Frame();
         Assert.False(game.UIBtnStart.activeSelf);
         Host.Tap(center);
+        Host.Drag(center, center + new Vector2(8, -6), 2);   // a tap with a shaking finger
         Assert.False(game.UIFail.activeSelf);
         Swipe(0, -1);
         Assert.True(game.UIFail.activeSelf);
@@ -166,5 +167,7 @@ public class PianoPumpkinTests : GameTest
         Assert.True(game.UIBtnStart.activeSelf);
         Assert.Equal(0, game.currentLevel);
         Assert.False(game.IsDone);
+        Host.Frames(60);
+        Assert.Equal((1f, 0f), (game.ImgPumpkin[0].color.a, game.ImgPumpkin[1].color.a));
     }
 }
