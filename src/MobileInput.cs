@@ -47,7 +47,8 @@ public class MobileInput : GameInput {
             {
                 InputUpdate(touch.position);
             }
-            else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+            // A cancelled drag ends as a lifted one does; a cancelled tap picks nothing.
+            else if (touch.phase == TouchPhase.Ended || (touch.phase == TouchPhase.Canceled && draging))
             {
                 InputEnd(touch.position);
             }
