@@ -135,14 +135,13 @@ public class ActionEventInfo {
                 HRManager.instance.MakeMultiactionProgressable();
                 break;
             case ActionEventType.MoveObject:
-                // The saved move state is the same call for forward and reverse moves. Direction
-                // is set only by which method runs on the ActionObject.
+                // A forward move is saved as moved; a reverse move below drops it again.
                 ASM.ChangeDataObjectMove(target);
                 MoveObject(target);
                 break;
             case ActionEventType.ReverseMoveObject:
                 Debug.Log("hihihihiihih");
-                ASM.ChangeDataObjectMove(target);
+                ASM.ChangeDataObjectMove(target, false);
                 ReverseMoveObject(target);
                 HRManager.instance.MakeMultiactionProgressable();
                 break;

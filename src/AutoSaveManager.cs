@@ -339,13 +339,18 @@ public class AutoSaveManager : MonoBehaviour
         IsDataChange = true;
     }
 
-    public void ChangeDataObjectMove(string _key)
+    public void ChangeDataObjectMove(string _key, bool _value = true)
     {
         //만약 자동저장을 안 할 경우 씬 값을 바꾸지 않는다.
         if (IsOnAutoSave == false) return;
 
         // IsDataChange is set even when the key is already present, unlike the dictionary setters.
-        if (Data.objMoveData.Contains(_key) == false)
+        // A reverse move (_value false) drops the key, so the object reloads where it started.
+        if (_value == false)
+        {
+            Data.objMoveData.Remove(_key);
+        }
+        else if (Data.objMoveData.Contains(_key) == false)
         {
             Data.objMoveData.Add(_key);
         }

@@ -243,9 +243,34 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color? color = null, float duration = 0) { }
     }
 
-    // Public fields and [SerializeField] fields, no properties, as Unity's own serializer does.
+    // Public fields and [SerializeField] fields, no properties, as Unity's own serializer does. It
+    // writes a null string as "" and a null [Serializable] object, array entries included, as a
+    // default instance.
     public static class JsonUtility
     {
+        class UnityNulls : IValueProvider
+        {
+            readonly IValueProvider inner;
+            readonly Type type;
+            public UnityNulls(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
+            public void SetValue(object target, object value) => inner.SetValue(target, value);
+            public object GetValue(object target) => Fill(inner.GetValue(target), type);
+
+            static object Fill(object value, Type t)
+            {
+                if (t == typeof(string)) return value ?? "";
+                if (value is Array a && t.GetElementType().IsDefined(typeof(SerializableAttribute)))
+                {
+                    var copy = Array.CreateInstance(t.GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) copy.SetValue(Fill(a.GetValue(i), t.GetElementType()), i);
+                    return copy;
+                }
+                if (value == null && t.IsClass && t.IsDefined(typeof(SerializableAttribute)) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(t))
+                    return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                return value;
+            }
+        }
+
         class FieldsOnly : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type t) =>
@@ -255,6 +280,7 @@ namespace UnityEngine
             {
                 var p = base.CreateProperty(m, ms);
                 p.Readable = p.Writable = true;
+                p.ValueProvider = new UnityNulls(p.ValueProvider, p.PropertyType);
                 return p;
             }
             protected override JsonObjectContract CreateObjectContract(Type t)
@@ -270,7 +296,7 @@ namespace UnityEngine
                 return c;
             }
         }
-        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly(), ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor };
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly(), ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor, ObjectCreationHandling = ObjectCreationHandling.Replace };
 
         public static string ToJson(object obj, bool prettyPrint = false) =>
             obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);

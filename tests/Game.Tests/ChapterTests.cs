@@ -127,6 +127,7 @@ public class ChapterActionTests : GameTest
         MEI.IsProgressable = false;
         Tap("Drawer");
         Assert.Equal(new Vector3(2, -1, 0), drawer.transform.position);
+        Assert.DoesNotContain("Drawer", Saved.objMoveData);
         Assert.True(MEI.IsProgressable);
         HRManager.instance.PlayAction("MoveObject", "Drawer");
         HRManager.instance.PlayAction("ReverseMoveObject", "Drawer");
@@ -269,13 +270,13 @@ public class ChapterActionTests : GameTest
         Assert.Contains(Debug.lines, l => l.Contains("Exception action : Bogus"));
     }
 
-    static MultiActionEventInfo Chain(string rows)
+    internal static MultiActionEventInfo Chain(string rows)
     {
         Core.instance.GSM.SetScriptData("MultiActionList.json", "{" + rows + "}");
         return MEI;
     }
 
-    static string Row(string key, string next, int delay, string action, string target, float value = 0) =>
+    internal static string Row(string key, string next, int delay, string action, string target, float value = 0) =>
         $"\"{key}\":{{\"Index\":\"{key}\",\"NextIndex\":\"{next}\",\"DelayType\":\"{delay}\",\"DelayValue\":\"{value}\",\"ActionEventType\":\"{action}\",\"ActTarget\":\"{target}\"}}";
 
     [Fact]

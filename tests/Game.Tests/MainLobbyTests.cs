@@ -262,6 +262,9 @@ public class AutoSaveTests : GameTest
         Host.Pause(true);
         Assert.Contains("Drawer", File.ReadAllText(path));
         Tap("Desk");
+        ChapterActionTests.Chain(ChapterActionTests.Row("Gift", "end", 0, "GetItemNoPopup", "Item_Key"));
+        HRManager.instance.PrevActionEvent("Gift");
+        Host.Frames(2);
         Host.Quit();
         Assert.Contains("\"currentScene\": \"DeskView\"", File.ReadAllText(path));
 
@@ -272,5 +275,6 @@ public class AutoSaveTests : GameTest
         Assert.Equal(new[] { "Drawer" }, asm.Data.objMoveData);
         Assert.True(asm.Data.objActiveData["LampOn"] && !asm.Data.objActiveData["Lamp"]);
         Assert.Equal(new[] { "DeskView", "Room" }, asm.Data.routeData);
+        Assert.Contains("Item_Key", asm.Data.itemData);
     }
 }
