@@ -34,8 +34,7 @@ public class GameEngine : MonoBehaviour
         // Polls every frame until Core finishes all boot steps.
         yield return new WaitUntil(() =>
         {
-            bool tr = true;
-            return GameReadyCheck() == tr;
+            return GameReadyCheck() == true;
         });
         yield return new WaitUntil(ActionEndCheck);
 
