@@ -146,66 +146,66 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     public void SetOutput(int chapterNum)
     {
-        string clipName = "Chapter" + chapterNum;
+        string mixerName = "Chapter" + chapterNum;
         switch (chapterNum)
         {
             case 0:
-                AudioMixer play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + clipName);
+                AudioMixer mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + mixerName);
                 // FindMatchingGroups(...)[0] throws if the mixer is missing or has no group with
                 // that path.
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
                 break;
 
 
             case 1:
-                play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + clipName);
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
+                mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + mixerName);
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
                 break;
 
             case 2:
-                play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + clipName);
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
+                mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + mixerName);
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
                 break;
 
             case 3:
-                play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + clipName);
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX")[0];
+                mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + mixerName);
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX")[0];
                 break;
 
             case 4:
-                play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + clipName);
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub")[0];
+                mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + mixerName);
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub")[0];
                 break;
 
             case 5:
-                play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + clipName);
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
+                mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + mixerName);
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
                 break;
             // Chapter 6 uses the chapter 5 mixer.
             case 6:
-                play_bgm_Camera = Resources.Load<AudioMixer>("Sound/Mixer/" + "Chapter" + (int)5);
-                bgm.outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("BGM")[0];
-                efx[0].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
-                efx[1].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
-                efx[2].outputAudioMixerGroup = play_bgm_Camera.FindMatchingGroups("SFX_Sub/SFX")[0];
+                mixer = Resources.Load<AudioMixer>("Sound/Mixer/" + "Chapter" + 5);
+                bgm.outputAudioMixerGroup = mixer.FindMatchingGroups("BGM")[0];
+                efx[0].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[1].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
+                efx[2].outputAudioMixerGroup = mixer.FindMatchingGroups("SFX_Sub/SFX")[0];
                 break;
 
             default:
