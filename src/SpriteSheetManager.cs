@@ -40,9 +40,9 @@ public class SpriteSheetManager : MonoBehaviour
             spriteSheets.Add(path, new Dictionary<string, Sprite>());
 
         // Inside one folder, sprites sharing a name keep only the first one LoadAll returns.
-        Sprite[] characters = Resources.LoadAll<Sprite>(path);
+        Sprite[] sprites = Resources.LoadAll<Sprite>(path);
 
-        foreach (var item in characters)
+        foreach (var item in sprites)
         {
             if (!spriteSheets[path].ContainsKey(item.name))
                 spriteSheets[path].Add(item.name, item);
