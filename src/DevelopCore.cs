@@ -91,9 +91,9 @@ public class DevelopCore : MonoBehaviour
         {
             // The chapter name needs the form Name_Number, for example "Chapter_3" gives 3, and
             // must also be a SceneName value.
-            int count = System.Convert.ToInt32(chapterName.Split('_')[1]);
+            int chapterNumber = System.Convert.ToInt32(chapterName.Split('_')[1]);
             LoadSceneManager.instance.currentSceneName = (SceneName)System.Enum.Parse(typeof(SceneName), chapterName);
-            LoadSceneManager.instance.curChapter = count;
+            LoadSceneManager.instance.curChapter = chapterNumber;
         }
 
         InGameUI.instance.Init();
