@@ -56,13 +56,13 @@ public class LoadSceneManager : MonoBehaviour {
         //DB에 저장된 실제 chapter로 연산처리용
         curChapter = chapter;
 
-        string _str = "Chapter_" + chapter.ToString();
+        string chapterName = "Chapter_" + chapter.ToString();
 
-        Core.instance.RM.LoadGameScript(_str);
-        Core.instance.RM.LoadSoundResource(_str);
+        Core.instance.RM.LoadGameScript(chapterName);
+        Core.instance.RM.LoadSoundResource(chapterName);
 
         // Enum.Parse throws if no SceneName member matches "Chapter_" plus the number.
-        targetSceneName = (SceneName)System.Enum.Parse(typeof(SceneName), _str);
+        targetSceneName = (SceneName)System.Enum.Parse(typeof(SceneName), chapterName);
         gameUICall = true;
         SceneManager.LoadScene("Loading");
 
@@ -76,13 +76,13 @@ public class LoadSceneManager : MonoBehaviour {
         currentSceneName = SceneName.Chapter_4;
         curChapter = 4;
 
-        string _str = "Chapter_" + curChapter.ToString();
+        string chapterName = "Chapter_" + curChapter.ToString();
 
-        Core.instance.RM.LoadGameScript(_str);
-        Core.instance.RM.LoadSoundResource(_str);
+        Core.instance.RM.LoadGameScript(chapterName);
+        Core.instance.RM.LoadSoundResource(chapterName);
 
         // Loads directly without the loading screen, and the scene is already recorded as current.
-        SceneManager.LoadScene(_str);
+        SceneManager.LoadScene(chapterName);
     }
 
     //게임 세이브 파일에 따른 이어 플레이
