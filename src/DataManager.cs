@@ -43,13 +43,13 @@ public class DataBase {
     }
 
     // Key count
-    public string GetKey(int count)
+    public string GetKey(int index)
     {
         int idxKey = 0;
         foreach (KeyValuePair<string, object> kv in data)
         {
             // 입력받은 키와 현재 인덱스가 맞으면 키값을 돌려준다.
-            if (count == idxKey)
+            if (index == idxKey)
             {
                 return kv.Key;
             }
