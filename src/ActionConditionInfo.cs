@@ -9,8 +9,6 @@ public class ActionConditionInfo
 {
     GameScriptManager GSM { get { return Core.instance.GSM; } }
 
-    static Dictionary<string, int> se;
-
     public ActionConditionInfo()
     {
 

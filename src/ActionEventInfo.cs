@@ -22,7 +22,6 @@ public class ActionEventInfo {
         MEI.Init(this);
     }
     
-    static Dictionary<string, int> sf;
     /// <summary>
     /// Matching ignores case because the name is lower-cased first. Any name not listed, including
     /// a blank one, maps to None, which PlayAction answers with the "Exception action" warning.
