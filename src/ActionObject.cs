@@ -76,25 +76,25 @@ public class ActionObject : MonoBehaviour
         if (!action)
             return;
 
-        Vector3 tmp = new Vector3();
+        Vector3 newPos = new Vector3();
 
         if (!isLocal)
-            tmp = transform.position;
+            newPos = transform.position;
         else
-            tmp = transform.localPosition;
+            newPos = transform.localPosition;
 
-        tmp += speed * moveDirection * Time.deltaTime;
+        newPos += speed * moveDirection * Time.deltaTime;
 
         // Compares squared lengths, so no square root is needed. Once a step would pass
         // moveOffset's length from origin, the object snaps to the exact end instead of
         // overshooting.
-        if (moveOffset.sqrMagnitude - (tmp - origin).sqrMagnitude < 0)
+        if (moveOffset.sqrMagnitude - (newPos - origin).sqrMagnitude < 0)
         {
 
             if (!isLocal)
-                tmp = transform.position + moveOffset;
+                newPos = transform.position + moveOffset;
             else
-                tmp = transform.localPosition + moveOffset;
+                newPos = transform.localPosition + moveOffset;
 
             ActionDone();
 
@@ -111,9 +111,9 @@ public class ActionObject : MonoBehaviour
         else
         {
             if (!isLocal)
-                transform.position = tmp;
+                transform.position = newPos;
             else
-                transform.localPosition = tmp;
+                transform.localPosition = newPos;
         }
     }
 
