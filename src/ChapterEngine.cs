@@ -186,7 +186,7 @@ public class ChapterEngine : MonoBehaviour {
     /// </summary>
     public void GoBack()
     {
-        string temp = traceScene.Pop();
+        traceScene.Pop();
 
         ChangeChapterScene(traceScene.Peek(), true);
     }
@@ -672,10 +672,10 @@ public class ChapterEngine : MonoBehaviour {
             }
 
             // BGM Set
-            AudioClip temp;
-            if (ASM.Data.BGM != string.Empty && Core.instance.SRM.GetAudioData(ASM.Data.BGM, out temp) == true)
+            AudioClip bgm;
+            if (ASM.Data.BGM != string.Empty && Core.instance.SRM.GetAudioData(ASM.Data.BGM, out bgm) == true)
             {
-                SoundManager.instance.PlayGameBGM(temp);
+                SoundManager.instance.PlayGameBGM(bgm);
             }
 
             // Basic - must be same format as chapter Init function
