@@ -196,9 +196,9 @@ public class ConversationBoxController : MonoBehaviour
         return charImageList;
     }
 
-    private string PosEnumToString(int num)
+    private string PosEnumToString(int pos)
     {
-        switch (num)
+        switch (pos)
         {
             case (int)CharPosType.Left:
                 return "LL_";
@@ -216,9 +216,9 @@ public class ConversationBoxController : MonoBehaviour
         }
     }
 
-    private string PosEnumToFullString(int num)
+    private string PosEnumToFullString(int pos)
     {
-        switch (num)
+        switch (pos)
         {
             case (int)CharPosType.Left:
                 return "Left";
