@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class FadeObject : MonoBehaviour {
-    SpriteRenderer Sprite;
+    SpriteRenderer spriteRenderer;
 
     public float fadeTime;
     private float timer;
@@ -16,7 +16,7 @@ public class FadeObject : MonoBehaviour {
     public void ActiveObjectFade(string target)
     {
         Init();
-        Sprite.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+        spriteRenderer.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
         ChapterEngine.instance.currentScene.SwitchObject(target, true);
         StartCoroutine(ActiveFade());
     }
@@ -33,24 +33,24 @@ public class FadeObject : MonoBehaviour {
     /// </summary>
     void Init()
     {
-        Sprite = GetComponent<SpriteRenderer>();
+        spriteRenderer = GetComponent<SpriteRenderer>();
         timer = fadeTime;
     }
 
     IEnumerator ActiveFade()
     {
         float time = 0.0f;
-        Color start = Sprite.color;
+        Color start = spriteRenderer.color;
         Color toColor = Color.white;
         Color cur = Color.Lerp(start, toColor, time);
 
         // Lerp clamps t at 1, so the colour reaches white exactly and the equality check ends the
         // loop.
-        while (Sprite.color.Equals(toColor) != true)
+        while (spriteRenderer.color.Equals(toColor) != true)
         {
             time += (Time.deltaTime / timer);
             cur = Color.Lerp(start, toColor, time);
-            Sprite.color = cur;
+            spriteRenderer.color = cur;
 
             yield return null;
         }
@@ -61,15 +61,15 @@ public class FadeObject : MonoBehaviour {
     IEnumerator UnactiveFade(string target)
     {
         float time = 0.0f;
-        Color start = Sprite.color;
+        Color start = spriteRenderer.color;
         Color toColor = new Color(1.0f, 1.0f, 1.0f, 0.0f);
         Color cur = Color.Lerp(start, toColor, time);
 
-        while (Sprite.color.Equals(toColor) != true)
+        while (spriteRenderer.color.Equals(toColor) != true)
         {
             time += (Time.deltaTime / timer);
             cur = Color.Lerp(start, toColor, time);
-            Sprite.color = cur;
+            spriteRenderer.color = cur;
 
             yield return null;
         }
