@@ -19,7 +19,7 @@ public class HintListButton : MonoBehaviour
         hintContent = content;
     }
 
-    public void InitTwo(string key, ImgHintContent content)
+    public void InitImgHint(string key, ImgHintContent content)
     {
         strIndex = key;
         imgHintContent = content;

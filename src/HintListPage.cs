@@ -33,7 +33,7 @@ public class HintListPage : MonoBehaviour
                 string key = GSM.GetKey<HintList>(i);
                 // Keys containing "_IMG" open the image hint panel instead of the text panel.
                 if (key.Contains("_IMG"))
-                    hintBtn.InitTwo(key, ImgHintContent);
+                    hintBtn.InitImgHint(key, ImgHintContent);
                 else
                     hintBtn.Init(key, hintContent);
 
