@@ -46,9 +46,9 @@ public class InventoryManager : MonoBehaviour
     public void InitializeInventory()
     {
         // Items are only deactivated, not destroyed, and the space shrinks once per item.
-        foreach (KeyValuePair<string, GameObject> var in Inventory)
+        foreach (KeyValuePair<string, GameObject> entry in Inventory)
         {
-            var.Value.SetActive(false);
+            entry.Value.SetActive(false);
             //인벤토리 사이즈 줄이기
             ICSH.MinusInventorySpace();
         }
@@ -109,10 +109,10 @@ public class InventoryManager : MonoBehaviour
     {
         // Iterates over a copy, because removing entries from the dictionary while enumerating it
         // would throw.
-        foreach (KeyValuePair<string, GameObject> var in new List<KeyValuePair<string, GameObject>>(Inventory))
+        foreach (KeyValuePair<string, GameObject> entry in new List<KeyValuePair<string, GameObject>>(Inventory))
         {
-            var.Value.SetActive(false);
-            Inventory.Remove(var.Key);
+            entry.Value.SetActive(false);
+            Inventory.Remove(entry.Key);
             //인벤토리 비우면서 사이즈 줄이기
             ICSH.MinusInventorySpace();
             //현재 선택 아이템 제거
