@@ -106,7 +106,7 @@ public class MultiActionEventInfo : MonoBehaviour
         IsPlayingMultiaction = false;
     }
 
-    IEnumerator ActionOnDelay(int Delaytype, int count)
+    IEnumerator ActionOnDelay(int Delaytype, int index)
     {
         // The integer in DelayType maps to ActionDelayType by position: 0 Simultaneously, 1
         // AfterAction, 2 AfterTouch, 3 AfterTime.
@@ -130,7 +130,7 @@ public class MultiActionEventInfo : MonoBehaviour
             case ActionDelayType.AfterTime:
                 IsSimultaneous = true;
                 countSimultaneous++;
-                float delayValue = Convert.ToSingle(GSM.GetValue<MultiActionList, string>(currentMutiactionIndex[count], "DelayValue"));
+                float delayValue = Convert.ToSingle(GSM.GetValue<MultiActionList, string>(currentMutiactionIndex[index], "DelayValue"));
                 yield return new WaitForSeconds(delayValue);
                 break;
             default:
@@ -141,8 +141,8 @@ public class MultiActionEventInfo : MonoBehaviour
         // action reports it is done.
         IsProgressable = false;
         EI.PlayAction(
-            GSM.GetValue<MultiActionList,string>(currentMutiactionIndex[count], "ActionEventType"),
-            GSM.GetValue<MultiActionList, string>(currentMutiactionIndex[count], "ActTarget"),
+            GSM.GetValue<MultiActionList,string>(currentMutiactionIndex[index], "ActionEventType"),
+            GSM.GetValue<MultiActionList, string>(currentMutiactionIndex[index], "ActTarget"),
             selfObject);
     }
 }
