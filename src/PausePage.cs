@@ -94,8 +94,7 @@ public class PausePage : MonoBehaviour
 
                 // For example, chapter 3 gives the key "chapterName03", and chapter 12 gives
                 // "chapterName012".
-                string str = "chapterName0" + LoadSceneManager.instance.curChapter.ToString();
-                title.text = GSM.GetValue<GameText, string>(str, curLanguage);
+                title.text = GSM.GetValue<GameText, string>("chapterName0" + LoadSceneManager.instance.curChapter.ToString(), curLanguage);
                 objBack.SetActive(true);
                 objLastDialogue.SetActive(true);
 
@@ -175,9 +174,7 @@ public class PausePage : MonoBehaviour
     {
         // The int Range excludes its max, so this yields 1..5 and an ad shows on about 1 close in
         // 5.
-        int num = UnityEngine.Random.Range(1, 6);
-
-        return num == 1;
+        return UnityEngine.Random.Range(1, 6) == 1;
     }
 
     public void OnClickBtnBack()
