@@ -114,8 +114,7 @@ public class ScriptDataList
     /// </summary>
     public T GetValue<U, T>(string key, string valueKey)
     {
-        System.Type type = typeof(U);
-        int hashType = type.GetHashCode();
+        int hashType = typeof(U).GetHashCode();
 
         DataBase currentDatabase = null;
 
@@ -132,8 +131,7 @@ public class ScriptDataList
     }
     public bool KeyCheck<T>(string key)
     {
-        System.Type type = typeof(T);
-        int hashType = type.GetHashCode();
+        int hashType = typeof(T).GetHashCode();
 
         DataBase currentDatabase = null;
 
@@ -152,8 +150,7 @@ public class ScriptDataList
     }
     public int CountKey<T>()
     {
-        System.Type type = typeof(T);
-        int hashType = type.GetHashCode();
+        int hashType = typeof(T).GetHashCode();
 
         DataBase currentDatabase = null;
 
@@ -171,8 +168,7 @@ public class ScriptDataList
     /// </summary>
     public string GetKey<T>(int count)
     {
-        System.Type type = typeof(T);
-        int hashType = type.GetHashCode();
+        int hashType = typeof(T).GetHashCode();
 
         DataBase currentDatabase = null;
 
