@@ -73,9 +73,9 @@ public class ShakeObject : MonoBehaviour {
 
     int Direction()
     {
-        int temp = IsLeft ? -1 : 1;
+        int direction = IsLeft ? -1 : 1;
         IsLeft = !IsLeft;
 
-        return temp;
+        return direction;
     }
 }
