@@ -197,29 +197,29 @@ public class BookReading : MinigameBase
 
     void MakeContentSpriteObject(BookContentSprite cSprite)
     {
-        GameObject asd;
+        GameObject image;
         if (cSprite.IsRightPage)
         {
-            asd = Instantiate(Prefab_Image, Page_Right.transform);
+            image = Instantiate(Prefab_Image, Page_Right.transform);
         }
         else
         {
-            asd = Instantiate(Prefab_Image, Page_Left.transform);
+            image = Instantiate(Prefab_Image, Page_Left.transform);
         }
 
-        asd.GetComponent<RectTransform>().anchoredPosition = new Vector2(cSprite.PosX, cSprite.PosY);
-        asd.GetComponent<RectTransform>().sizeDelta = new Vector2(cSprite.Width, cSprite.Height);
-        ImageObjectDump.Add(asd);
+        image.GetComponent<RectTransform>().anchoredPosition = new Vector2(cSprite.PosX, cSprite.PosY);
+        image.GetComponent<RectTransform>().sizeDelta = new Vector2(cSprite.Width, cSprite.Height);
+        ImageObjectDump.Add(image);
 
         if(cSprite.IsXFlipped)
         {
             // Negates the prefab's current x scale rather than setting -1, so any scale the prefab
             // already has is kept.
-            asd.GetComponent<RectTransform>().localScale = new Vector3( - asd.GetComponent<RectTransform>().localScale.x, asd.GetComponent<RectTransform>().localScale.y, asd.GetComponent<RectTransform>().localScale.z);
+            image.GetComponent<RectTransform>().localScale = new Vector3( - image.GetComponent<RectTransform>().localScale.x, image.GetComponent<RectTransform>().localScale.y, image.GetComponent<RectTransform>().localScale.z);
 
         }
 
-        asd.GetComponent<Image>().sprite = Resources.Load<Sprite>(cSprite.SpritePath);
+        image.GetComponent<Image>().sprite = Resources.Load<Sprite>(cSprite.SpritePath);
     }
 
     List<BookContentSprite> GetContentSprite(int Index)
