@@ -48,10 +48,10 @@ public class BookBlock : MinigameBase
 
     protected override void OnClickEnd()
     {
-        ObjBookBlock obj = target.GetComponent<ObjBookBlock>();
+        ObjBookBlock block = target.GetComponent<ObjBookBlock>();
 
         // Clicking a block already used only plays a sound and is not added again.
-        if(obj.IsSelected)
+        if(block.IsSelected)
         {
             PlayGameEFX("CH4_BlockOn");
             target = null;
@@ -59,9 +59,9 @@ public class BookBlock : MinigameBase
             return;
         }
 
-        SelectedBlocks.Add(obj.GetAlphabet());
+        SelectedBlocks.Add(block.GetAlphabet());
 
-        obj.SetBlock(true);
+        block.SetBlock(true);
 
         // The answer is checked only when the count matches, and a wrong order resets after 0.5
         // seconds.
@@ -82,9 +82,8 @@ public class BookBlock : MinigameBase
 
     protected override bool CheckingCompleteMinigame()
     {
-        char[] answer = SelectedBlocks.ToArray();
         // Both order and length must match exactly.
-        return answer.SequenceEqual(answers);
+        return SelectedBlocks.ToArray().SequenceEqual(answers);
     }
 
     void Init()
