@@ -86,8 +86,7 @@ public class BookShelf : MinigameBase
     {
         Books.Sort((a, b) =>
         {
-            var pos = b.centerPoint.position;
-            return pos.x.CompareTo(a.centerPoint.position.x);
+            return b.centerPoint.position.x.CompareTo(a.centerPoint.position.x);
         });
     }
 
@@ -109,9 +108,7 @@ public class BookShelf : MinigameBase
     /// </summary>
     protected override bool CheckingCompleteMinigame()
     {        
-        var minigameBooks = Books.ToArray();
-        bool isAbleAnswer = answerBooks.SequenceEqual(minigameBooks);
-        return isAbleAnswer;
+        return answerBooks.SequenceEqual(Books.ToArray());
     }
 
     protected override void CompleteMinigame()
