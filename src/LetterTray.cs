@@ -131,11 +131,11 @@ public class LetterTray : MinigameBase
     {
         target = null;
         Vector3 mP = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
-        RaycastHit2D[] hit = Physics2D.RaycastAll(mP, Vector2.zero, 0f);
+        RaycastHit2D[] hits = Physics2D.RaycastAll(mP, Vector2.zero, 0f);
         int maxNum = 0;
         // Letters can overlap, so the hit with the highest sortNum (drawn on top) is picked. The
         // reset button wins over any letter.
-        foreach (RaycastHit2D h in hit)
+        foreach (RaycastHit2D h in hits)
         {
             if (h.collider.name == "CH1_ResetBtn")
             {
