@@ -148,25 +148,25 @@ public class LetterBag : MinigameBase
         if (!mouseState || target == null)
             return;
 
-        Vector3 distance = new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.main.transform.position.z);
-        curPos = Camera.main.ScreenToWorldPoint(distance) + offset;
+        Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, -Camera.main.transform.position.z);
+        curPos = Camera.main.ScreenToWorldPoint(mousePos) + offset;
         target.transform.position = curPos;
     }
 
     protected override void OnClickEnd()
     {
-        LetterBagKnot script = target.GetComponent<LetterBagKnot>();
+        LetterBagKnot knot = target.GetComponent<LetterBagKnot>();
         // The hole the knot leaves is its parent at the moment it is picked up.
         LetterBagKnotHole before = target.transform.parent.GetComponent<LetterBagKnotHole>();
 
-        if (script.IsOnKnotHole)
+        if (knot.IsOnKnotHole)
         {
-            LetterBagKnotHole current = script.colliderObject.GetComponent<LetterBagKnotHole>();
+            LetterBagKnotHole current = knot.colliderObject.GetComponent<LetterBagKnotHole>();
 
             if (current.CheckingEmpty())
             {
-                target.transform.SetParent(script.colliderObject.transform);
-                current.SetChildKnot(script.Num);
+                target.transform.SetParent(knot.colliderObject.transform);
+                current.SetChildKnot(knot.Num);
                 before.SetEmpty();
 
                 if (CheckingStageComplete())
@@ -195,8 +195,8 @@ public class LetterBag : MinigameBase
     /// </summary>
     private bool CheckingStageComplete()
     {
-        List<int> l1 = new List<int>();
-        List<int> l2 = new List<int>();
+        List<int> beforeKnot0 = new List<int>();
+        List<int> afterKnot0 = new List<int>();
 
         bool isFirst = true;
 
@@ -213,38 +213,38 @@ public class LetterBag : MinigameBase
             else
             {
                 if (isFirst)
-                    l1.Add(currentKnotHoles[i].childKnot);
+                    beforeKnot0.Add(currentKnotHoles[i].childKnot);
                 else
-                    l2.Add(currentKnotHoles[i].childKnot);
+                    afterKnot0.Add(currentKnotHoles[i].childKnot);
             }
         }
         
-        for (int i = 0; i < l1.Count; i++)
+        for (int i = 0; i < beforeKnot0.Count; i++)
         {
-            l2.Add(l1[i]);
+            afterKnot0.Add(beforeKnot0[i]);
         }
 
-        // Reads l2[0], so at least one knot other than 0 must be placed.
-        int check = l2[0];
+        // Reads afterKnot0[0], so at least one knot other than 0 must be placed.
+        int check = afterKnot0[0];
 
-        if (l2[0] == 1)
+        if (afterKnot0[0] == 1)
         {
-            for (int i = 1; i < l2.Count; i++)
+            for (int i = 1; i < afterKnot0.Count; i++)
             {
-                if (l2[i] < check)
+                if (afterKnot0[i] < check)
                     return false;
 
-                check = l2[i];
+                check = afterKnot0[i];
             }
         }
         else
         {
-            for (int i = 1; i < l2.Count; i++)
+            for (int i = 1; i < afterKnot0.Count; i++)
             {
-                if (l2[i] > check)
+                if (afterKnot0[i] > check)
                     return false;
 
-                check = l2[i];
+                check = afterKnot0[i];
             }
         }
 
