@@ -134,11 +134,11 @@ public class TableTicket : MinigameBase
         if (!mouseState || target == null) return;
 
 
-        var vmp = new Vector3(Input.mousePosition.x,
+        var mousePos = new Vector3(Input.mousePosition.x,
                             Input.mousePosition.y,
                             -Camera.main.transform.position.z);
 
-        curPos = Camera.main.ScreenToWorldPoint(vmp) + offset;
+        curPos = Camera.main.ScreenToWorldPoint(mousePos) + offset;
         target.transform.position = curPos;
     }
     protected override void OnClickEnd()
@@ -170,8 +170,8 @@ public class TableTicket : MinigameBase
     protected override GameObject GetClickedObject(Vector3 mousePos)
     {
         target = null;
-        var vmp = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
-        RaycastHit2D[] hits = Physics2D.RaycastAll(vmp, Vector2.zero);
+        var worldPos = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
+        RaycastHit2D[] hits = Physics2D.RaycastAll(worldPos, Vector2.zero);
         int max = 0;
         for (int i = 0; i < hits.Length; i++)
         {
@@ -208,33 +208,33 @@ public class TableTicket : MinigameBase
     #region Init
     void CreateTicket(TimeInfo info,int order)
     {
-        GameObject res = Instantiate(prefabTicket, GetRandomPos(), Quaternion.identity, parent);
-        res.name = "TableTicket";
-        TableTicketTrainTicket ticket = res.GetComponent<TableTicketTrainTicket>();
+        GameObject ticketObject = Instantiate(prefabTicket, GetRandomPos(), Quaternion.identity, parent);
+        ticketObject.name = "TableTicket";
+        TableTicketTrainTicket ticket = ticketObject.GetComponent<TableTicketTrainTicket>();
         ticket.Init(TicketType[info.type], info.departureTime, info.arrivalTime, sortingOrder[order]);
     }
     Vector3 GetRandomPos()
     {
         // Random.Range accepts reversed bounds, so y falls between -1.58 and 0.14. The loop
         // rejects the bottom-right corner (x >= 3.23, y <= -0.57).
-        Vector3 vmp = new Vector3(Random.Range(-1.29f, 4.01f), Random.Range(0.14f, -1.58f), 0);
-        while (vmp.x >= 3.23f && vmp.y <= -0.57f)
+        Vector3 pos = new Vector3(Random.Range(-1.29f, 4.01f), Random.Range(0.14f, -1.58f), 0);
+        while (pos.x >= 3.23f && pos.y <= -0.57f)
         {
-            vmp = new Vector3(Random.Range(-1.29f, 4.01f), Random.Range(0.14f, -1.58f), 0);
+            pos = new Vector3(Random.Range(-1.29f, 4.01f), Random.Range(0.14f, -1.58f), 0);
         }
-        return vmp;
+        return pos;
     }
     List<int> shuffle(List<int> source)
     {
-        List<int> Target = new List<int>();
-        int t = 0;
+        List<int> shuffled = new List<int>();
+        int index = 0;
         while (0 < source.Count)
         {
-            t = Random.Range(0, source.Count);
-            Target.Add(source[t]);
-            source.Remove(source[t]);
+            index = Random.Range(0, source.Count);
+            shuffled.Add(source[index]);
+            source.Remove(source[index]);
         }
-        return Target;
+        return shuffled;
     }
     #endregion
 
