@@ -87,14 +87,14 @@ public class NumberLock : MinigameBase
     {
         if (null != target)
         {
-            string[] name = target.name.Split('_');
+            string[] nameParts = target.name.Split('_');
 
             // Button names are expected as "UpBtn_n" or "DownBtn_n", where n indexes displayNum; a
             // name without an underscore and number throws here.
-            int index = Convert.ToInt32(name[1]);
+            int index = Convert.ToInt32(nameParts[1]);
                                     
             // 자번호 클릭 시를 체크함.
-            if (name[0] == "UpBtn")
+            if (nameParts[0] == "UpBtn")
             {
                 PlayGameEFX("NumberChange");
 
@@ -109,7 +109,7 @@ public class NumberLock : MinigameBase
                     displayNum[index] = 0;
                 }
             }
-            else if(name[0] == "DownBtn")
+            else if(nameParts[0] == "DownBtn")
             {
                 PlayGameEFX("NumberChange");
 
