@@ -33,11 +33,11 @@ public class NumberLockAction : NumberLock
     {
         // The lock slides vertically to local y 4.2 at one unit per second and stops when it
         // reaches that point exactly.
-        Vector3 target = new Vector3(Lock.transform.localPosition.x, 4.2f, 0);
-        while(!Lock.transform.localPosition.Equals(target))
+        Vector3 destination = new Vector3(Lock.transform.localPosition.x, 4.2f, 0);
+        while(!Lock.transform.localPosition.Equals(destination))
         {
             Lock.transform.localPosition = Vector3.MoveTowards(Lock.transform.localPosition
-                , target, Time.deltaTime);
+                , destination, Time.deltaTime);
             yield return null;
         }
     }
