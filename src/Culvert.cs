@@ -41,13 +41,13 @@ public class Culvert : MinigameBase
         rooms = new Dictionary<int, Dictionary<int, CulvertRoom>>();
         for (int y = 0; y < infoRooms.Length; y++)
         {
-            var tmpRooms = new Dictionary<int, CulvertRoom>();
+            var floorRooms = new Dictionary<int, CulvertRoom>();
             for (int x = 0; x < 5; x++)
             {
                 infoRooms[y].rooms[x].Init(this);
-                tmpRooms.Add(x, infoRooms[y].rooms[x]);
+                floorRooms.Add(x, infoRooms[y].rooms[x]);
             }
-            rooms.Add(y, tmpRooms);
+            rooms.Add(y, floorRooms);
         }
     }
 
@@ -163,15 +163,15 @@ public class Culvert : MinigameBase
 
         if (draging)
         {
-            Vector3 ne = oriPivotPos;
+            Vector3 pivotPos = oriPivotPos;
             //맨처음 마우스 누른 x위치(oriPos.x)에서 마우스 x위치(position.x)를 빼서 차이(양수/음수가 관건), movespeed 곱해서 그 값만큼 이동 하기
             float v = position.x - oriPos.x;
-            v = ne.x - v * moveSpeed;
-            ne.x = v;
+            v = pivotPos.x - v * moveSpeed;
+            pivotPos.x = v;
             // Drag moves the pivot opposite to the pointer, scaled by moveSpeed, kept within ±1.74
             // on x.
-            ne.x = Mathf.Clamp(ne.x, -1.74f, 1.74f);
-            camPivot.transform.localPosition = ne;
+            pivotPos.x = Mathf.Clamp(pivotPos.x, -1.74f, 1.74f);
+            camPivot.transform.localPosition = pivotPos;
         }
     }
 
@@ -285,22 +285,22 @@ public class Culvert : MinigameBase
     {
         yield return new WaitUntil(() => currentRoom != null);
         bool orthographic = currentRoom.sceneCam.orthographic;
-        bool cam = false;
-        bool bg = false;
+        bool camDone = false;
+        bool bgDone = false;
 
-        StartCoroutine(InGameUI.instance.background.FadeInWithChangeCam((x) => bg = x));
+        StartCoroutine(InGameUI.instance.background.FadeInWithChangeCam((x) => bgDone = x));
 
         if (orthographic)
         {
-            StartCoroutine(UpdateOrthographic((x) => cam = x, true));
+            StartCoroutine(UpdateOrthographic((x) => camDone = x, true));
         }
         else
         {
-            StartCoroutine(UpdatePerspective((x) => cam = x, true));
+            StartCoroutine(UpdatePerspective((x) => camDone = x, true));
         }
 
         // Waits for both the background fade and the camera zoom to report done.
-        yield return new WaitUntil(() => cam && bg == true);
+        yield return new WaitUntil(() => camDone && bgDone == true);
 
     }
 
@@ -308,21 +308,21 @@ public class Culvert : MinigameBase
     {
         yield return new WaitUntil(() => currentRoom != null);
         bool orthographic = currentRoom.sceneCam.orthographic;
-        bool cam = false;
-        bool bg = false;
+        bool camDone = false;
+        bool bgDone = false;
 
-        StartCoroutine(InGameUI.instance.background.FadeOutWithChangeCam((x) => bg = x));
+        StartCoroutine(InGameUI.instance.background.FadeOutWithChangeCam((x) => bgDone = x));
 
         if (orthographic)
         {
-            StartCoroutine(UpdateOrthographic((x) => cam = x, false));
+            StartCoroutine(UpdateOrthographic((x) => camDone = x, false));
         }
         else
         {
-            StartCoroutine(UpdatePerspective((x) => cam = x, false));
+            StartCoroutine(UpdatePerspective((x) => camDone = x, false));
         }
 
-        yield return new WaitUntil(() => cam && bg == true);
+        yield return new WaitUntil(() => camDone && bgDone == true);
     }
 
     /// <summary>
