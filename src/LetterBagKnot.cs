@@ -21,8 +21,8 @@ public class LetterBagKnot : MonoBehaviour
         if (IsDraging == false) return;
         // Only the part of the name before the first underscore is compared, so "KnotHole_3"
         // counts as a hole.
-        string name = other.gameObject.name.Split('_')[0];
-        if(name == "KnotHole")
+        string prefix = other.gameObject.name.Split('_')[0];
+        if(prefix == "KnotHole")
         {
             IsOnKnotHole = true;
             colliderObject = other.gameObject;
