@@ -34,13 +34,13 @@ public class Piano : MinigameBase
 
         if (target == null) return;
 
-        ObjPianoKey ok = target.GetComponent<ObjPianoKey>();
-        ok.ActKey();
+        ObjPianoKey key = target.GetComponent<ObjPianoKey>();
+        key.ActKey();
 
-        if (ok.IsSelected)
-            selectedKeys.Add(ok);
+        if (key.IsSelected)
+            selectedKeys.Add(key);
         else
-            selectedKeys.Remove(ok);
+            selectedKeys.Remove(key);
 
         // The chord is judged only when as many keys are selected as the answer has, and input
         // pauses until the playback half a second later.
@@ -54,7 +54,7 @@ public class Piano : MinigameBase
     protected override GameObject GetClickedObject(Vector3 mousePos)
     {
         target = null;
-        int oString = 0;
+        int maxOrder = 0;
 
         Vector3 rayVec = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
 
@@ -64,9 +64,9 @@ public class Piano : MinigameBase
         {
             // The hit sprite with the highest sorting order wins, and its parent is taken as the
             // key; sprites with order 0 or lower are never picked.
-            if (hitResult[i].collider.GetComponent<SpriteRenderer>().sortingOrder > oString)
+            if (hitResult[i].collider.GetComponent<SpriteRenderer>().sortingOrder > maxOrder)
             {
-                oString = hitResult[i].collider.GetComponent<SpriteRenderer>().sortingOrder;
+                maxOrder = hitResult[i].collider.GetComponent<SpriteRenderer>().sortingOrder;
                 target = hitResult[i].collider.transform.parent.gameObject;
             }
         }
