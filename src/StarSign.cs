@@ -95,11 +95,11 @@ public class StarSign : MinigameBase
     {
         if (!mouseState) return;
 
-        var vmp = new Vector3(Input.mousePosition.x,
+        var mousePos = new Vector3(Input.mousePosition.x,
                               Input.mousePosition.y,
                               -sceneCam.transform.position.z);
 
-        curPos = sceneCam.ScreenToWorldPoint(vmp) + offset;
+        curPos = sceneCam.ScreenToWorldPoint(mousePos) + offset;
         target.transform.position = curPos;
     }
     protected override void OnClickEnd()
@@ -126,8 +126,8 @@ public class StarSign : MinigameBase
     protected override GameObject GetClickedObject(Vector3 mousePos)
     {
         target = null;
-        var vmp = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
-        RaycastHit2D[] hits = Physics2D.RaycastAll(vmp, Vector2.zero);
+        var mouseWorldPos = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
+        RaycastHit2D[] hits = Physics2D.RaycastAll(mouseWorldPos, Vector2.zero);
         // A toggle button wins over any constellation under the same point; otherwise the last
         // "Collider" hit picks its parent.
         for (int i = 0; i < hits.Length; i++)

@@ -95,11 +95,11 @@ public class TombStone : MinigameBase
             return;
         }
 
-        var vmp = new Vector3(Input.mousePosition.x,
+        var mousePos = new Vector3(Input.mousePosition.x,
                               Input.mousePosition.y,
                               -sceneCam.transform.position.z);
 
-        curPos = sceneCam.ScreenToWorldPoint(vmp) + offset;
+        curPos = sceneCam.ScreenToWorldPoint(mousePos) + offset;
         target.transform.localPosition = curPos;
     }
     protected override void OnClickEnd()
