@@ -60,8 +60,8 @@ public class StarSign : MinigameBase
         if (target == null) return;
         // Object names follow a "Kind_Number" pattern; for toggle buttons the number is the key
         // into objectSet.
-        string[] name = target.name.Split('_');
-        if (name[0] == "Constellation")
+        string[] part = target.name.Split('_');
+        if (part[0] == "Constellation")
         {
             oriPos = target.transform.position;
             offset = oriPos - sceneCam.ScreenToWorldPoint(
@@ -71,9 +71,9 @@ public class StarSign : MinigameBase
                                         );
             mouseState = true;
         }
-        else if (name[0] == "TombCeilingBtn")
+        else if (part[0] == "TombCeilingBtn")
         {
-            int num = System.Convert.ToInt32(name[1]);
+            int num = System.Convert.ToInt32(part[1]);
             // When a constellation is turned on, it is reset to its local origin.
             if (objectSet[num].btnOn.activeSelf)
             {
@@ -108,8 +108,8 @@ public class StarSign : MinigameBase
             mouseState = false;
             return;
         }
-        string[] name = target.name.Split('_');
-        if (name[0] == "Constellation")
+        string[] part = target.name.Split('_');
+        if (part[0] == "Constellation")
         {
             Constellation control = target.GetComponent<Constellation>();
             // Snaps the constellation so that its first star already inside a hole sits exactly on
