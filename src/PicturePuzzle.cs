@@ -153,7 +153,7 @@ public class PicturePuzzle : MinigameBase
                     letter.SetActive(true);
 
                     // This moves GameFlow to End, and the next Update calls EndProcess.
-                    GameProcess = (PicturePuzzleStep)(++GameProcess);
+                    ++GameProcess;
                 }
             }
         }
@@ -177,9 +177,9 @@ public class PicturePuzzle : MinigameBase
             if (hitObj.collider.gameObject.GetComponent<SpriteRenderer>() == null)
                 continue;
 
-            string[] tag = hitObj.collider.name.Split('_');
+            string[] part = hitObj.collider.name.Split('_');
 
-            if (tag[0] != "Frame")
+            if (part[0] != "Frame")
                 continue;
 
             int curOrder = hitObj.collider.gameObject.GetComponent<SpriteRenderer>().sortingOrder;
