@@ -78,8 +78,7 @@ public class ObjTombstone : MonoBehaviour
 
     public void SetPosition(Vector3 pos)
     {
-        Transform transform = GetComponent<Transform>();
-        movingObject.ActionMove(transform, pos, false);
+        movingObject.ActionMove(GetComponent<Transform>(), pos, false);
     }
 
     /// <summary>

@@ -141,9 +141,8 @@ public class TombStone : MinigameBase
     {
         foreach (KeyValuePair<string, ObjTombstoneBase> b in TombStoneBase)
         {
-            ObjTombstoneBase objecttemp = b.Value;
             //답과 틀림
-            if (b.Key != objecttemp.currentTombStone.tombStone.ToString()) return false;
+            if (b.Key != b.Value.currentTombStone.tombStone.ToString()) return false;
         }
         return true;
     }
@@ -151,10 +150,10 @@ public class TombStone : MinigameBase
     {
         foreach (KeyValuePair<string, ObjTombstoneBase> b in TombStoneBase)
         {
-            ObjTombstoneBase objecttemp = b.Value;
-            if (objecttemp.currentTombStone == stone)
+            ObjTombstoneBase stoneBase = b.Value;
+            if (stoneBase.currentTombStone == stone)
             {
-                return objecttemp.Base.ToString();
+                return stoneBase.Base.ToString();
             }
         }
         return string.Empty;
