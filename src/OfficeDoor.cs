@@ -328,8 +328,7 @@ public class OfficeDoor : MinigameBase
 
     public void AfterSmashing(Judgment judg, int hammerValue = 0)
     {
-        GameObject obj = null;
-        OfficeDoorEffect hitObj;
+        GameObject effect = null;
         int Goal = 0;
 
         switch (judg)
@@ -339,7 +338,7 @@ public class OfficeDoor : MinigameBase
 
                 // 소리 추가 [CH4_MissHit]
                 PlayGameEFX("CH4_MissHit");
-                obj = Instantiate(MissEffect, hitPos, effectRot, parentEffect);
+                effect = Instantiate(MissEffect, hitPos, effectRot, parentEffect);
                 break;
 
             case Judgment.Bad:
@@ -348,18 +347,18 @@ public class OfficeDoor : MinigameBase
                 Goal = hammerValue;
                 Score += Goal;
 
-                obj = Instantiate(BadEffect, hitPos, effectRot, parentEffect);
+                effect = Instantiate(BadEffect, hitPos, effectRot, parentEffect);
                 break;
 
             case Judgment.Good:
                 // Combo is capped at 10, so one Good hit scores at most hammerValue * 1024; for
                 // example power 20 with combo 3 gives 160.
-                Combo = (int)Mathf.Clamp(Combo += 1, 0, 10);
+                Combo = Mathf.Clamp(Combo += 1, 0, 10);
 
                 Goal = hammerValue * (int)Mathf.Pow(2, Combo);
                 Score += Goal;
 
-                obj = Instantiate(GoodEffect, hitPos, effectRot, parentEffect);
+                effect = Instantiate(GoodEffect, hitPos, effectRot, parentEffect);
 
                 break;
 
@@ -370,15 +369,15 @@ public class OfficeDoor : MinigameBase
                 // maximum.
                 Goal = 60000;
                 Score += Goal;
-                obj = Instantiate(PerfectEffect, hitPos, effectRot, parentEffect);
+                effect = Instantiate(PerfectEffect, hitPos, effectRot, parentEffect);
 
                 break;
         }
                 
         hitEffect.ActionHitEffect(hitPos);
-        // obj is null if judg matches no case, so every Judgment value must create an effect here.
-        hitObj = obj.GetComponent<OfficeDoorEffect>();
-        hitObj.EffectResult(Combo);
+        // effect is null if judg matches no case, so every Judgment value must create an effect
+        // here.
+        effect.GetComponent<OfficeDoorEffect>().EffectResult(Combo);
 
         GameObject score_effect = Instantiate(ScoreEffect, parentEffect);
         score_effect.GetComponent<OfficeDoorScoreEffect>().ActionScoreEffect(Goal);

@@ -47,8 +47,7 @@ public class OfficeDoorNail : MonoBehaviour
     public void Initialize()
     {
         // Random.Range with ints excludes the upper bound, so a new nail starts between 15 and 48.
-        int nailvalue = Random.Range(15, 49);
-        NailValue = nailvalue;
+        NailValue = Random.Range(15, 49);
 
         nail.SetActive(true);
         nailBroken_S.SetActive(false);
