@@ -41,18 +41,18 @@ public class PaperGameEngine : ChapterEngine
 
     void EmergentTestCode()
     {
-        List<QuestSet> temp = new List<QuestSet>();
+        List<QuestSet> levelSets = new List<QuestSet>();
 
         for (int i = 0; i < QuestCount.Length; i++)
         {
-            temp = GetQuestSetWithLevel(i).ToList();
+            levelSets = GetQuestSetWithLevel(i).ToList();
 
 
-            for (int j = 0; j < temp.Count; j++)
+            for (int j = 0; j < levelSets.Count; j++)
             {
-                for (int k = 0; k < temp[j].questObjects.Length; k++)
+                for (int k = 0; k < levelSets[j].questObjects.Length; k++)
                 {
-                    temp[j].questObjects[k].SetActive(true);
+                    levelSets[j].questObjects[k].SetActive(true);
                 }
             }
 
@@ -150,24 +150,24 @@ public class PaperGameEngine : ChapterEngine
     {
         QuestObjects = new List<QuestSet>();
 
-        int temp = 0;
-        List<QuestSet> t = new List<QuestSet>();
+        int remaining = 0;
+        List<QuestSet> levelSets = new List<QuestSet>();
 
         for (int i = 0; i < QuestCount.Length; i++)
         {
-            temp = QuestCount[i];
-            t = GetQuestSetWithLevel(i).ToList();
-            Debug.LogError(temp);
+            remaining = QuestCount[i];
+            levelSets = GetQuestSetWithLevel(i).ToList();
+            Debug.LogError(remaining);
 
-            // Removing each picked set from t keeps draws distinct; QuestCount[i] must not exceed
-            // the level's set count or Range(0, 0) yields 0 and t[0] throws.
-            while (temp > 0)
+            // Removing each picked set from levelSets keeps draws distinct; QuestCount[i] must not
+            // exceed the level's set count or Range(0, 0) yields 0 and levelSets[0] throws.
+            while (remaining > 0)
             {
-                int index = UnityEngine.Random.Range(0, t.Count);
-                QuestObjects.Add(t[index]);
-                t.Remove(t[index]);
+                int index = UnityEngine.Random.Range(0, levelSets.Count);
+                QuestObjects.Add(levelSets[index]);
+                levelSets.Remove(levelSets[index]);
 
-                temp--;
+                remaining--;
             }
         }
 
@@ -175,22 +175,22 @@ public class PaperGameEngine : ChapterEngine
         // would both count as picked.
         for (int i = 0; i < QuestCount.Length; i++)
         {
-            t = GetQuestSetWithLevel(i).ToList();
+            levelSets = GetQuestSetWithLevel(i).ToList();
 
-            for (int j = 0; j < t.Count; j++)
+            for (int j = 0; j < levelSets.Count; j++)
             {
-                if (QuestObjects.Contains(t[j]))
+                if (QuestObjects.Contains(levelSets[j]))
                 {
-                    for (int k = 0; k < t[j].questObjects.Length; k++)
+                    for (int k = 0; k < levelSets[j].questObjects.Length; k++)
                     {
-                        t[j].questObjects[k].SetActive(true);
+                        levelSets[j].questObjects[k].SetActive(true);
                     }
                 }
                 else
                 {
-                    for (int k = 0; k < t[j].questObjects.Length; k++)
+                    for (int k = 0; k < levelSets[j].questObjects.Length; k++)
                     {
-                        t[j].questObjects[k].SetActive(false);
+                        levelSets[j].questObjects[k].SetActive(false);
                     }
                 }
             }
