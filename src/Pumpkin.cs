@@ -61,7 +61,7 @@ public class Pumpkin : MinigameBase
     /// Matches the eight Direction values; arrows are keyed by the Direction name, so level
     /// commands must use those exact names.
     /// </summary>
-    private const int dir = 8;
+    private const int directionCount = 8;
     private Dictionary<string, PumpkinArrow> Arrows;
 
     public GameObject UIBtnStart;
@@ -141,8 +141,7 @@ public class Pumpkin : MinigameBase
         SetBackBtnActive(true);
         //전부 비활성화
         foreach(var pumpkinArrow in Arrows) {
-            var t = pumpkinArrow.Value;
-            t.gameObject.SetActive(false);
+            pumpkinArrow.Value.gameObject.SetActive(false);
         }
         
         
@@ -264,7 +263,7 @@ public class Pumpkin : MinigameBase
     
     private void InitArrow() {
         Arrows = new Dictionary<string, PumpkinArrow>();
-        for (int i = 0; i < dir; ++i)
+        for (int i = 0; i < directionCount; ++i)
         {
             GameObject res = Instantiate(prefabsPumpkinArrow,
                                     parentArrows);
@@ -296,8 +295,7 @@ public class Pumpkin : MinigameBase
         }
         // Every arrow gets the same limit for the level.
         foreach (var pumpkinArrow in Arrows) {
-            var t = pumpkinArrow.Value;
-            t.SetLimitTime(levelInfo[currentLevel].limitTime);
+            pumpkinArrow.Value.SetLimitTime(levelInfo[currentLevel].limitTime);
         }
     }
     private void PopupEffect(bool IsSuccess) {
