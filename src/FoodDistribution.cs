@@ -74,18 +74,18 @@ public class FoodDistribution : MinigameBase
         PlayGameEFX("CH5_PutGrain");
 
         // A Four cup (enum value 0) takes 4 units and a Three cup takes 3.
-        int targetVolume = (int)cup.Volume == 0 ? 4 : 3; 
+        int targetVolume = cup.Volume == CupVolume.Four ? 4 : 3; 
 
-        float distVolume;
+        float jarHeight;
 
         if (cup.IsFull) //컵이 가득 차 있을 때
         {
             currentVolume = currentVolume + cup.currentVolume;
             // The jar height scales with the grain left, e.g. MaxHeight 4, MaxVolume 8, 6 left
             // gives a height of 3.
-            distVolume = (MaxHeight / MaxVolume) * currentVolume;     //광주 높이 연출                  
+            jarHeight = (MaxHeight / MaxVolume) * currentVolume;     //광주 높이 연출                  
 
-            sizeHandler.ActionSpriteResize(sprite, new Vector2(sprite.size.x, distVolume));
+            sizeHandler.ActionSpriteResize(sprite, new Vector2(sprite.size.x, jarHeight));
 
             cup.EmptyCup();
         }
@@ -97,9 +97,9 @@ public class FoodDistribution : MinigameBase
                 targetVolume = currentVolume;                                       
 
             currentVolume = currentVolume - targetVolume;                       //분배
-            distVolume = (MaxHeight / MaxVolume) * currentVolume;       //광주 높이 연출
+            jarHeight = (MaxHeight / MaxVolume) * currentVolume;       //광주 높이 연출
 
-            sizeHandler.ActionSpriteResize(sprite, new Vector2(sprite.size.x, distVolume));
+            sizeHandler.ActionSpriteResize(sprite, new Vector2(sprite.size.x, jarHeight));
 
             cup.FillCup(targetVolume);
         }
