@@ -9,7 +9,7 @@ public class Picture : MinigameBase
     public GameObject prefabCorrectMark;
     public Transform transMark;
 
-    Stack<GameObject> objs;
+    Stack<GameObject> marks;
     int count;
 
     // Use this for initialization
@@ -28,7 +28,7 @@ public class Picture : MinigameBase
         }
 
         count = 0;
-        objs = new Stack<GameObject>();
+        marks = new Stack<GameObject>();
     }
 
     // Update is called once per frame
@@ -53,8 +53,7 @@ public class Picture : MinigameBase
 
         oriPos = Camera.main.ScreenToWorldPoint(oriPos);
         oriPos = new Vector3(oriPos.x, oriPos.y, 0);
-        GameObject obj = Instantiate(prefabCorrectMark, oriPos, Quaternion.identity, transMark);
-        objs.Push(obj);
+        marks.Push(Instantiate(prefabCorrectMark, oriPos, Quaternion.identity, transMark));
 
         // 소리 추가 [CH5_CheckPen]
         PlayGameEFX("CH5_CheckPen");
@@ -80,7 +79,7 @@ public class Picture : MinigameBase
     {
         while (count > 0)
         {
-            Destroy(objs.Pop());
+            Destroy(marks.Pop());
             --count;
         }
 
