@@ -50,14 +50,14 @@ public class TradeObject : MonoBehaviour
     /// <summary>
     /// Sorts by expense from highest to lowest, so the costliest pin sits at the first slot.
     /// </summary>
-    private static Comparison<TradePin> sl = new Comparison<TradePin>((TradePin a, TradePin b) =>
+    private static Comparison<TradePin> byExpenseDescending = new Comparison<TradePin>((TradePin a, TradePin b) =>
     {
         return b.Expenses.CompareTo(a.Expenses);
     });
 
     private void SortPins()
     {
-        Pins.Sort(sl);
+        Pins.Sort(byExpenseDescending);
     }
 
     /// <summary>
