@@ -89,7 +89,7 @@ public class TrainDeskMap : MinigameBase
     private bool CheckingAnswer() {
         // Fewer than eight points can never match; more cannot occur because OnClickEnd caps the
         // route at totalPin.
-        if (currentRoute.Count < 8) return false;
+        if (currentRoute.Count < totalPin) return false;
 
         for (int i = 0; i < currentRoute.Count; i++) {
             if (!currentRoute[i].point.Equals(answerRoute[i])) return false;
