@@ -20,14 +20,14 @@ public class WaterMillBlock : MonoBehaviour
     /// <summary>
     /// With Default the block keeps IsOpen true, so it can never be rotated.
     /// </summary>
-    public void Init(WaterMill.BlockDir block = WaterMill.BlockDir.Default)
+    public void Init(WaterMill.BlockDir dir = WaterMill.BlockDir.Default)
     {
         trans = GetComponent<Transform>();
 
-        if (block == WaterMill.BlockDir.Default)
+        if (dir == WaterMill.BlockDir.Default)
             return;
 
-        dirBlock = block;
+        dirBlock = dir;
         IsOpen = false;
 
         SetWaterState(true);
