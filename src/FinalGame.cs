@@ -67,8 +67,8 @@ public class FinalGame : MinigameBase
         if (!mouseState)
             return;
 
-        Vector3 distance = new Vector3(Input.mousePosition.x, Input.mousePosition.y, -sceneCam.transform.position.z);
-        curPos = sceneCam.ScreenToWorldPoint(distance) + offset;
+        Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, -sceneCam.transform.position.z);
+        curPos = sceneCam.ScreenToWorldPoint(mousePos) + offset;
         target.transform.position = curPos;
     }
 
@@ -158,7 +158,7 @@ public class FinalGame : MinigameBase
         FinalGameBox before = script.before;
         // The occupant is read before havingMemo is cleared and SetChild runs, because afterwards
         // the box holds the dragged memo.
-        FinalGameTarget current = script.current.currentMemo;
+        FinalGameTarget occupant = script.current.currentMemo;
 
         script.current.havingMemo = false;
 
@@ -167,10 +167,10 @@ public class FinalGame : MinigameBase
 
         before.havingMemo = false;
 
-        if (before.SetChild(current) == true)
+        if (before.SetChild(occupant) == true)
         {
-            current.current = before;
-            current.SetBefore();
+            occupant.current = before;
+            occupant.SetBefore();
         }
 
         before.changing = false;
