@@ -81,8 +81,8 @@ public class FlowerMagicSquare : MinigameBase
         if (target.name == "Item_CityMap")
             return;
 
-        Vector3 distance = new Vector3(Input.mousePosition.x, Input.mousePosition.y, -sceneCam.transform.position.z);
-        curPos = sceneCam.ScreenToWorldPoint(distance) + offset;
+        Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, -sceneCam.transform.position.z);
+        curPos = sceneCam.ScreenToWorldPoint(mousePos) + offset;
         target.transform.localPosition = curPos;
     }
 
