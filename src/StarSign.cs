@@ -60,8 +60,8 @@ public class StarSign : MinigameBase
         if (target == null) return;
         // Object names follow a "Kind_Number" pattern; for toggle buttons the number is the key
         // into objectSet.
-        string[] name = target.name.Split('_');
-        if (name[0] == "Constellation")
+        string[] part = target.name.Split('_');
+        if (part[0] == "Constellation")
         {
             oriPos = target.transform.position;
             offset = oriPos - sceneCam.ScreenToWorldPoint(
@@ -71,9 +71,9 @@ public class StarSign : MinigameBase
                                         );
             mouseState = true;
         }
-        else if (name[0] == "TombCeilingBtn")
+        else if (part[0] == "TombCeilingBtn")
         {
-            int num = System.Convert.ToInt32(name[1]);
+            int num = System.Convert.ToInt32(part[1]);
             // When a constellation is turned on, it is reset to its local origin.
             if (objectSet[num].btnOn.activeSelf)
             {
@@ -95,11 +95,11 @@ public class StarSign : MinigameBase
     {
         if (!mouseState) return;
 
-        var vmp = new Vector3(Input.mousePosition.x,
+        var mousePos = new Vector3(Input.mousePosition.x,
                               Input.mousePosition.y,
                               -sceneCam.transform.position.z);
 
-        curPos = sceneCam.ScreenToWorldPoint(vmp) + offset;
+        curPos = sceneCam.ScreenToWorldPoint(mousePos) + offset;
         target.transform.position = curPos;
     }
     protected override void OnClickEnd()
@@ -108,8 +108,8 @@ public class StarSign : MinigameBase
             mouseState = false;
             return;
         }
-        string[] name = target.name.Split('_');
-        if (name[0] == "Constellation")
+        string[] part = target.name.Split('_');
+        if (part[0] == "Constellation")
         {
             Constellation control = target.GetComponent<Constellation>();
             // Snaps the constellation so that its first star already inside a hole sits exactly on
@@ -126,8 +126,8 @@ public class StarSign : MinigameBase
     protected override GameObject GetClickedObject(Vector3 mousePos)
     {
         target = null;
-        var vmp = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
-        RaycastHit2D[] hits = Physics2D.RaycastAll(vmp, Vector2.zero);
+        var mouseWorldPos = sceneCam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, -sceneCam.transform.position.z));
+        RaycastHit2D[] hits = Physics2D.RaycastAll(mouseWorldPos, Vector2.zero);
         // A toggle button wins over any constellation under the same point; otherwise the last
         // "Collider" hit picks its parent.
         for (int i = 0; i < hits.Length; i++)
