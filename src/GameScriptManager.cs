@@ -37,8 +37,8 @@ public class GameScriptManager
         return dataList.CountKey<T>();
     }
 
-    public string GetKey<T>(int count)
+    public string GetKey<T>(int index)
     {
-        return dataList.GetKey<T>(count);
+        return dataList.GetKey<T>(index);
     }
 }

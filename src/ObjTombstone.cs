@@ -78,7 +78,7 @@ public class ObjTombstone : MonoBehaviour
 
     public void SetPosition(Vector3 pos)
     {
-        movingObject.ActionMove(GetComponent<Transform>(), pos, false);
+        movingObject.ActionMove(transform, pos, false);
     }
 
     /// <summary>

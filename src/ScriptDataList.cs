@@ -166,7 +166,7 @@ public class ScriptDataList
     /// <summary>
     /// Returns an empty string when no table is registered for T.
     /// </summary>
-    public string GetKey<T>(int count)
+    public string GetKey<T>(int index)
     {
         int hashType = typeof(T).GetHashCode();
 
@@ -174,7 +174,7 @@ public class ScriptDataList
 
         if (mapData.TryGetValue(hashType, out currentDatabase))
         {
-            return currentDatabase.GetKey(count);
+            return currentDatabase.GetKey(index);
         }
         else
         {
